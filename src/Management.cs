@@ -1,5 +1,4 @@
 using BayatGames.SaveGamePro;
-using Melee;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.XR;

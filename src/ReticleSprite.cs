@@ -16,7 +16,8 @@ public class ReticleSprite : MonoBehaviour
     private Vector3 _TargetScale;
 
     public float speed = 8f;
-    public int _Status;
+    public enum ReticleState { Idle = 0, Negative = 1, Positive = 2 }
+    public ReticleState _Status;
 
     public Vector3 _ActiveReticleScale = new Vector3(0.02f, 0.02f, 0.02f);
     public Color _PositiveColor = Color.white;
@@ -81,8 +82,7 @@ public class ReticleSprite : MonoBehaviour
 
         SetScale(_ActiveReticleScale);
         SetColor(_PositiveColor);
-        // Status 2 positive, 1 negative, 0 idle.
-        _Status = 2;
+        _Status = ReticleState.Positive;
         SetSprite(_ActiveSprite);
     }
 
@@ -95,7 +95,7 @@ public class ReticleSprite : MonoBehaviour
 
         SetScale(_ActiveReticleScale);
         SetColor(_NegativeColor);
-        _Status = 1;
+        _Status = ReticleState.Negative;
         SetSprite(_ActiveSprite);
     }
 
@@ -103,7 +103,7 @@ public class ReticleSprite : MonoBehaviour
     {
         SetScale(_IdleScale);
         SetColor(_IdleColor);
-        _Status = 0;
+        _Status = ReticleState.Idle;
         // A sprite swap from an earlier idle call must not fire after a later target state.
         if(_SetIdleSpriteRoutine != null)
         {
