@@ -550,6 +550,7 @@ public class Interactions : MonoBehaviour {
         _Player.DisableControls(false);
 
         _Reticle.HideReticle();
+        ReticleHide();
 
         // Setting carriedObject also stops Update from recognizing targets until
         // DropLookObjectRoutine clears it.
