@@ -22,15 +22,17 @@ public static class Program
         }
     }
 
-    // With no scene name: the Settings object and the main menu. With one: that scene alone, with
-    // no Settings object, as when a level is opened on its own (the scripts' developer mode).
+    // With no scene name: the Settings object and the main menu. With --oculus: the Oculus build's
+    // Settings object and its menu. With a scene name: that scene alone, with no Settings object, as
+    // when a level is opened on its own (the scripts' developer mode).
     public static void Start(string sceneName)
     {
         SceneBuilder.Register();
-        if (sceneName == null)
+        if (sceneName == null || sceneName == "--oculus")
         {
-            SceneBuilder.CreateSettings();
-            sceneName = "MainMenu";
+            bool oculus = sceneName != null;
+            SceneBuilder.CreateSettings(oculus);
+            sceneName = oculus ? "Oculus_MainMenu" : "MainMenu";
         }
         SceneManager.LoadScene(sceneName);
         Engine.Frame();
@@ -68,6 +70,23 @@ public static class Program
                     return;
                 case "wait":
                     Engine.Run(Number(words[1]));
+                    return;
+                case "ovr":
+                    OVRInput.touchpad = words.Length > 3 ? new Vector2(Number(words[2]), Number(words[3])) : Vector2.zero;
+                    OVRInput.Press(Enum.Parse<OVRInput.Button>(words[1]));
+                    Engine.Frame();
+                    OVRInput.touchpad = Vector2.zero;
+                    return;
+                case "touchpad":
+                    OVRInput.touching = true;
+                    OVRInput.touchpad = new Vector2(Number(words[1]), Number(words[2]));
+                    Engine.Run(Seconds(words, 3));
+                    OVRInput.touching = false;
+                    OVRInput.touchpad = Vector2.zero;
+                    return;
+                case "remote":
+                    OVRInput.connected.Add(Enum.Parse<OVRInput.Controller>(words[1]));
+                    Engine.Frame();
                     return;
             }
         }

@@ -154,24 +154,27 @@ public static class SceneBuilder
         Box(Make("Floor", objects, new Vector3(0f, -0.5f, 0f)), new Vector3(60f, 1f, 60f));
         PlayerRig rig = BuildPlayer(new Vector3(0f, 1f, 0f));
 
-        // Straight ahead behind the key: a door; to the right a drawer and a door locked by the key.
-        GameObject key = Interactable(objects, "Key", new Vector3(0f, 1.6f, 1.5f), new Vector3(0.2f, 0.1f, 0.2f));
+        // Around the player at head height: the key ahead left (look 0 -45), the drawer ahead right
+        // (0 45), the pistol right (0 90), the book left (0 -90), ammunition behind left (0 -135).
+        GameObject key = Interactable(objects, "Key", new Vector3(-1.2f, 1.6f, 1.2f), new Vector3(0.2f, 0.1f, 0.2f));
         objItem item = key.AddComponent<objItem>();
         key.AddComponent<FlyToPos>();
         key.AddComponent<Renderer>();
         key.GetComponent<Interactable>().actionEvent.AddListener(item.Action);
 
-        objDoor door = Door(objects, "Door", new Vector3(0f, 1f, 4f), "");
-        Door(objects, "CellarDoor", new Vector3(4f, 1f, 2f), "Key");
-
-        GameObject drawer = Interactable(objects, "Drawer", new Vector3(1.2f, 1.2f, 1.2f), Vector3.zero);
+        GameObject drawer = Interactable(objects, "Drawer", new Vector3(1.2f, 1.6f, 1.2f), Vector3.zero);
         drawer.AddComponent<Rigidbody>().isKinematic = true;
         drawer.AddComponent<AudioSource>();
         objDrawer drawerScript = drawer.AddComponent<objDrawer>();
         Box(Make("DrawerModel", drawer), new Vector3(0.5f, 0.2f, 0.5f));
         drawer.GetComponent<Interactable>().actionEvent.AddListener(drawerScript.Action);
 
-        // To the left a book to inspect, behind the player the pistol, to the back left ammunition.
+        GameObject pistol = Interactable(objects, "Pistol", new Vector3(1.5f, 1.6f, 0f), new Vector3(0.1f, 0.2f, 0.3f));
+        pistol.AddComponent<Renderer>();
+        objWeapon weapon = pistol.AddComponent<objWeapon>();
+        pistol.GetComponent<Interactable>().actionEvent.AddListener(weapon.Action);
+        pistol.GetComponent<Interactable>().actionEvent.AddListener(rig.RightHand.Armed);
+
         GameObject book = Interactable(objects, "Book", new Vector3(-1.5f, 1.6f, 0f), new Vector3(0.3f, 0.3f, 0.3f));
         book.AddComponent<objWatchable>();
         book.AddComponent<Renderer>();
@@ -182,15 +185,14 @@ public static class SceneBuilder
         Box(hint, new Vector3(8f, 8f, 8f), true);
         Make("Icon", hint).AddComponent<SpriteRenderer>();
 
-        GameObject pistol = Interactable(objects, "Pistol", new Vector3(0f, 1.6f, -1.5f), new Vector3(0.3f, 0.2f, 0.1f));
-        pistol.AddComponent<Renderer>();
-        objWeapon weapon = pistol.AddComponent<objWeapon>();
-        pistol.GetComponent<Interactable>().actionEvent.AddListener(weapon.Action);
-        pistol.GetComponent<Interactable>().actionEvent.AddListener(rig.RightHand.Armed);
-
         GameObject ammo = Interactable(objects, "Ammo", new Vector3(-1.1f, 1.6f, -1.1f), new Vector3(0.2f, 0.2f, 0.2f));
         ammo.AddComponent<objAmmo>()._AmmunitionAmount = 8;
         ammo.GetComponent<Interactable>()._DestroyAfter = true;
+
+        // Four ahead a door hinged on its left; two ahead and four right a cellar door that the key
+        // opens.
+        objDoor door = Door(objects, "Door", new Vector3(-0.5f, 1f, 4f), 0f, "");
+        Door(objects, "CellarDoor", new Vector3(4f, 1f, 2.5f), 90f, "Key");
 
         // Through the door, further on: the enemy.
         GameObject enemy = Make("Enemy", objects, new Vector3(0f, 1f, 12f));
@@ -214,7 +216,7 @@ public static class SceneBuilder
         enemyScript.damageSnd2 = Clip("ZombieDamage2");
         enemyScript.deathSnd = Clip("ZombieDeath", 1f);
 
-        // Behind the cellar door a story event: walking in moves the story on to stage 2.
+        // Past the cellar door a story event: walking in moves the story on to stage 2.
         GameObject eventer = Make("Eventer", objects, new Vector3(6f, 1f, 2f));
         eventer.AddComponent<AudioSource>();
         Eventer eventerScript = eventer.AddComponent<Eventer>();
@@ -250,6 +252,9 @@ public static class SceneBuilder
         }
         SettingsPanels(Make("SettingsMenu", root, default(Vector3), false), true);
         Make("DeleteSavegameMenu", root, default(Vector3), false);
+        GameObject remoteHint = Make("RemoteHint", root, default(Vector3), false);
+        remoteHint.AddComponent<TextMesh>().text = "Connect the remote";
+        root.AddComponent<OculusGamepadCheck>()._Text = remoteHint;
 
         BuildManagement(false, 0);
         Make("Objects").tag = "Objects";
@@ -282,9 +287,12 @@ public static class SceneBuilder
         return go;
     }
 
-    static objDoor Door(GameObject parent, string name, Vector3 position, string keyName)
+    // A door turns on its hinge, its leaf one unit wide beside it.
+    static objDoor Door(GameObject parent, string name, Vector3 hinge, float yaw, string keyName)
     {
-        GameObject go = Interactable(parent, name, position, new Vector3(1f, 2f, 0.1f));
+        GameObject go = Interactable(parent, name, hinge, new Vector3(1f, 2f, 0.1f));
+        go.transform.localEulerAngles = new Vector3(0f, yaw, 0f);
+        go.GetComponent<Collider>().center = new Vector3(0.5f, 0f, 0f);
         go.AddComponent<AudioSource>();
         objDoor door = go.AddComponent<objDoor>();
         door.doorOpenSound = Clip("DoorOpen");

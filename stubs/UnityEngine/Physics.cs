@@ -131,10 +131,9 @@ namespace UnityEngine
         public void Move(Vector3 motion)
         {
             Vector3 start = transform.position;
-            Vector3 direction = motion.normalized;
             List<(Collider, Bounds)> blocking = Physics.Blocking(this);
-            Slide(new Vector3(motion.x, 0f, 0f), direction, blocking);
-            Slide(new Vector3(0f, 0f, motion.z), direction, blocking);
+            Slide(new Vector3(motion.x, 0f, 0f), blocking);
+            Slide(new Vector3(0f, 0f, motion.z), blocking);
 
             Bounds bounds = WorldBounds();
             float bottom = bounds.min.y;
@@ -153,12 +152,14 @@ namespace UnityEngine
             transform.position += Vector3.up * ((isGrounded ? groundTop : target) - bottom);
             if (isGrounded && motion.y < 0f)
             {
-                Hit(ground, direction);
+                Hit(ground, Vector3.up * -1f);
             }
             velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
         }
 
-        void Slide(Vector3 step, Vector3 direction, List<(Collider, Bounds)> blocking)
+        // Moves along one axis as far as nothing solid is in the way; a hit reports that axis's
+        // direction, as the engine's side pass does.
+        void Slide(Vector3 step, List<(Collider, Bounds)> blocking)
         {
             if (step == Vector3.zero)
             {
@@ -185,7 +186,7 @@ namespace UnityEngine
                 }
             }
             transform.position = start + step * free;
-            Hit(blocker, direction);
+            Hit(blocker, step.normalized);
         }
 
         Collider Blocker(Vector3 position, List<(Collider, Bounds)> blocking)
