@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Pickup that hides itself, activates another object and then destroys itself once its sound
@@ -25,6 +26,14 @@ public class objEnabler : MonoBehaviour {
             Debug.Log("Renderer or Collider is missing on Item!");
             Destroy(this);
         }
+
+        // The object to enable is normally inactive, so it is looked up among all of the scene's
+        // objects, inactive ones included.
+        foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects()) {
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) {
+                if (t.name == gameobjectName) goToEnable = t.gameObject;
+            }
+        }
     }
 
     public void Action() {
@@ -32,7 +41,7 @@ public class objEnabler : MonoBehaviour {
         myRen.enabled = false;
         myCol.enabled = false;
 
-        // goToEnable is never assigned in this class, so this needs it set before Action runs.
+        // goToEnable is the object gameobjectName names, found at Start.
         goToEnable.SetActive(true);
 
         StartCoroutine(Destroy());

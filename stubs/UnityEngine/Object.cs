@@ -185,22 +185,27 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>()
         {
+            return GetComponentsInChildren<T>(false);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
             List<T> found = new List<T>();
-            if (activeInHierarchy)
+            if (includeInactive || activeInHierarchy)
             {
-                CollectInChildren(this, found);
+                CollectInChildren(this, found, includeInactive);
             }
             return found.ToArray();
         }
 
-        static void CollectInChildren<T>(GameObject go, List<T> found)
+        static void CollectInChildren<T>(GameObject go, List<T> found, bool includeInactive)
         {
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children)
             {
-                if (child.gameObject.activeSelf)
+                if (includeInactive || child.gameObject.activeSelf)
                 {
-                    CollectInChildren(child.gameObject, found);
+                    CollectInChildren(child.gameObject, found, includeInactive);
                 }
             }
         }

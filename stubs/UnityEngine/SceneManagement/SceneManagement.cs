@@ -13,6 +13,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
+
+        // The scene's top objects; those kept across loads are in a scene of their own.
+        public GameObject[] GetRootGameObjects()
+        {
+            return World.objects.FindAll(go => go.transform.parent == null && !go.keepOnLoad).ToArray();
+        }
     }
 
     public static class SceneManager
