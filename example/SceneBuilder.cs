@@ -62,7 +62,7 @@ public static class SceneBuilder
         return go;
     }
 
-    static Collider Box(GameObject go, Vector3 size, bool trigger = false)
+    public static Collider Box(GameObject go, Vector3 size, bool trigger = false)
     {
         Collider collider = go.AddComponent<Collider>();
         collider.size = size;
@@ -70,7 +70,7 @@ public static class SceneBuilder
         return collider;
     }
 
-    static AudioClip Clip(string name, float seconds = 0.5f)
+    public static AudioClip Clip(string name, float seconds = 0.5f)
     {
         return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
     }
@@ -274,7 +274,7 @@ public static class SceneBuilder
         return management;
     }
 
-    static GameObject Interactable(GameObject parent, string name, Vector3 position, Vector3 size)
+    public static GameObject Interactable(GameObject parent, string name, Vector3 position, Vector3 size)
     {
         GameObject go = Make(name, parent, position);
         go.layer = Default;
@@ -288,7 +288,7 @@ public static class SceneBuilder
     }
 
     // A door turns on its hinge, its leaf one unit wide beside it.
-    static objDoor Door(GameObject parent, string name, Vector3 hinge, float yaw, string keyName)
+    public static objDoor Door(GameObject parent, string name, Vector3 hinge, float yaw, string keyName)
     {
         GameObject go = Interactable(parent, name, hinge, new Vector3(1f, 2f, 0.1f));
         go.transform.localEulerAngles = new Vector3(0f, yaw, 0f);

@@ -356,10 +356,9 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            foreach (Collider collider in Colliders())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
-                Rigidbody body = collider.GetComponent<Rigidbody>();
-                if (body == null || body.isKinematic || collider.isTrigger)
+                if (body.isKinematic)
                 {
                     continue;
                 }
@@ -368,6 +367,11 @@ namespace UnityEngine
                     body.velocity += Vector3.up * gravity * dt;
                 }
                 body.transform.position += body.velocity * dt;
+                Collider collider = body.GetComponent<Collider>();
+                if (collider == null || !collider.enabled || collider.isTrigger)
+                {
+                    continue;
+                }
                 Bounds bounds = collider.WorldBounds();
                 float groundTop = float.NegativeInfinity;
                 foreach ((Collider other, Bounds b) in Blocking(collider))

@@ -92,6 +92,11 @@ public abstract class GameTest : IDisposable
         Program.Play("look " + pitch + " " + yaw);
     }
 
+    protected static void AssertNear(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "Expected " + expected + ", was " + actual);
+    }
+
     protected static void NoErrors()
     {
         Assert.Empty(Engine.Errors);
