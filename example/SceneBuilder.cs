@@ -195,26 +195,7 @@ public static class SceneBuilder
         Door(objects, "CellarDoor", new Vector3(4f, 1f, 2.5f), 90f, "Key");
 
         // Through the door, further on: the enemy.
-        GameObject enemy = Make("Enemy", objects, new Vector3(0f, 1f, 12f));
-        enemy.tag = "Enemy";
-        enemy.layer = Enemies;
-        enemy.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
-        Box(enemy, new Vector3(0.6f, 2f, 0.6f));
-        enemy.AddComponent<Animator>();
-        enemy.AddComponent<NavMeshAgent>();
-        Enemy enemyScript = enemy.AddComponent<Enemy>();
-        foreach (string source in new[] { "FXAudio", "IdleAudio", "WalkAudio" })
-        {
-            Make(source, enemy).AddComponent<AudioSource>();
-        }
-        enemyScript.idleSnd = Clip("ZombieIdle", 3f);
-        enemyScript.walkSnd = Clip("ZombieWalk", 1f);
-        enemyScript.attackSnd1 = Clip("ZombieAttack1");
-        enemyScript.attackSnd2 = Clip("ZombieAttack2");
-        enemyScript.attackSnd3 = Clip("ZombieAttack3");
-        enemyScript.damageSnd1 = Clip("ZombieDamage1");
-        enemyScript.damageSnd2 = Clip("ZombieDamage2");
-        enemyScript.deathSnd = Clip("ZombieDeath", 1f);
+        Enemy(objects, "Enemy", new Vector3(0f, 0f, 12f));
 
         // Past the cellar door a story event: walking in moves the story on to stage 2.
         GameObject eventer = Make("Eventer", objects, new Vector3(6f, 1f, 2f));
@@ -234,6 +215,32 @@ public static class SceneBuilder
         GameObject barrier = Make("DemoBarrier", objects, new Vector3(0f, 1f, 20f));
         Box(barrier, new Vector3(4f, 2f, 0.2f));
         barrier.AddComponent<DemoBarrier>();
+    }
+
+    // An enemy stands on its feet, facing the start, with its three audio sources.
+    public static Enemy Enemy(GameObject parent, string name, Vector3 feet)
+    {
+        GameObject enemy = Make(name, parent, feet);
+        enemy.tag = "Enemy";
+        enemy.layer = Enemies;
+        enemy.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+        Box(enemy, new Vector3(0.6f, 2f, 0.6f)).center = new Vector3(0f, 1f, 0f);
+        enemy.AddComponent<Animator>();
+        enemy.AddComponent<NavMeshAgent>();
+        foreach (string source in new[] { "FXAudio", "IdleAudio", "WalkAudio" })
+        {
+            Make(source, enemy).AddComponent<AudioSource>();
+        }
+        Enemy enemyScript = enemy.AddComponent<Enemy>();
+        enemyScript.idleSnd = Clip("ZombieIdle", 3f);
+        enemyScript.walkSnd = Clip("ZombieWalk", 1f);
+        enemyScript.attackSnd1 = Clip("ZombieAttack1");
+        enemyScript.attackSnd2 = Clip("ZombieAttack2");
+        enemyScript.attackSnd3 = Clip("ZombieAttack3");
+        enemyScript.damageSnd1 = Clip("ZombieDamage1");
+        enemyScript.damageSnd2 = Clip("ZombieDamage2");
+        enemyScript.deathSnd = Clip("ZombieDeath", 1f);
+        return enemyScript;
     }
 
     public static void BuildOculusMainMenu()
@@ -355,7 +362,7 @@ public static class SceneBuilder
 
         GameObject avatar = Make("AvCollider", root);
         avatar.tag = "AvCollider";
-        avatar.layer = Player;
+        avatar.layer = IgnoreRaycast;
         Box(avatar, new Vector3(0.8f, 2f, 0.8f), true);
         avatar.AddComponent<Rigidbody>().isKinematic = true;
 

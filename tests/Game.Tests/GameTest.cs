@@ -50,9 +50,14 @@ public abstract class GameTest : IDisposable
     }
 
     // Enters Level_1 with the flags the menu sets for a mode; no Settings object means developer mode.
-    protected static Settings StartLevel(bool withSettings = true, Action<Settings> mode = null)
+    // Objects that build adds are part of the scene, as if the scene held them.
+    protected static Settings StartLevel(bool withSettings = true, Action<Settings> mode = null, Action build = null)
     {
         SceneBuilder.Register();
+        if (build != null)
+        {
+            SceneManager.sceneLoaded += (scene, loadMode) => build();
+        }
         Settings settings = null;
         if (withSettings)
         {
