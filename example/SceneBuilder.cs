@@ -464,14 +464,22 @@ public static class SceneBuilder
         menu._LoadingMenu = Make("LoadingMenu", menu._Canvas, default(Vector3), false);
     }
 
+    // The VR pause menu; its pause button at the feet and continue button ahead are gazed at, so
+    // they are interactables.
     static void BuildVRMenu(GameObject ui)
     {
         GameObject go = Make("VRMenu", ui, new Vector3(0f, 0.6f, 0f), false);
         go.AddComponent<AudioSource>();
-        go.AddComponent<VRPauseMenu>()._ClickSound = Clip("Click", 0.1f);
-        Make("PauseButton", go);
-        GameObject menu = Make("VRPauseMenu", go, new Vector3(0f, 0f, 1.5f), false);
-        Make("PauseMenu", menu);
+        VRPauseMenu pauseMenu = go.AddComponent<VRPauseMenu>();
+        pauseMenu._ClickSound = Clip("Click", 0.1f);
+        GameObject pause = Interactable(go, "PauseButton", new Vector3(0f, -0.95f, 0.3f), new Vector3(0.3f, 0.1f, 0.3f));
+        pause.layer = LayerMask.NameToLayer("Tool");
+        pause.GetComponent<Collider>().isTrigger = true;
+        pause.GetComponent<Interactable>().actionEvent.AddListener(pauseMenu.Action);
+        GameObject menu = Make("VRPauseMenu", go, new Vector3(0f, 0.6f, 1.5f), false);
+        GameObject resume = Interactable(Make("PauseMenu", menu), "Continue", Vector3.zero, new Vector3(0.4f, 0.1f, 0.05f));
+        resume.layer = LayerMask.NameToLayer("Tool");
+        resume.GetComponent<Interactable>().actionEvent.AddListener(pauseMenu.PauseMenu_Continue);
         SettingsPanels(Make("SettingsMenu", menu, default(Vector3), false), true);
     }
 }
