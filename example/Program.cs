@@ -122,7 +122,15 @@ public static class Program
             MethodInfo method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (method != null)
             {
-                method.Invoke(script, argument == null ? null : new object[] { FindIncludingInactive(argument) });
+                try
+                {
+                    method.Invoke(script, argument == null ? null : new object[] { FindIncludingInactive(argument) });
+                }
+                catch (TargetInvocationException ex)
+                {
+                    Engine.Errors.Add(ex.InnerException);
+                    Console.WriteLine(ex.InnerException.GetType().Name + ": " + ex.InnerException.Message);
+                }
                 return;
             }
         }

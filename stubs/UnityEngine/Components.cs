@@ -197,11 +197,6 @@ namespace UnityEngine
 
         public AnimationClip clip;
 
-        public bool isPlaying
-        {
-            get { return _Playing != null; }
-        }
-
         public bool IsPlaying(string name)
         {
             return _Playing == name;

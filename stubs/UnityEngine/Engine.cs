@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 0.02f;
+        internal const float FrameTime = 0.02f;
 
         // Exceptions the scripts threw, logged as the engine's console does.
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -90,7 +90,7 @@ namespace UnityEngine
             get { return (float)_Time; }
         }
 
-        public static double timeAsDouble
+        internal static double timeAsDouble
         {
             get { return _Time; }
         }

@@ -18,11 +18,6 @@ namespace UnityEngine
         {
             get { return new Vector2(0f, 0f); }
         }
-
-        public override string ToString()
-        {
-            return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")";
-        }
     }
 
     public struct Vector3
@@ -36,13 +31,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
         }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -80,12 +68,12 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z;
         }
 
-        public static Vector3 Cross(Vector3 a, Vector3 b)
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
@@ -208,7 +196,7 @@ namespace UnityEngine
             }
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             double half = angle * Mathf.Deg2Rad * 0.5;
@@ -270,7 +258,7 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        public static float Dot(Quaternion a, Quaternion b)
+        internal static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
@@ -374,20 +362,20 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        internal const float Deg2Rad = (float)(Math.PI / 180.0);
+        internal const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Abs(float f)
         {
             return Math.Abs(f);
         }
 
-        public static float Clamp(float value, float min, float max)
+        internal static float Clamp(float value, float min, float max)
         {
             return value < min ? min : value > max ? max : value;
         }
 
-        public static float Clamp01(float value)
+        internal static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
         }
@@ -397,7 +385,7 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float Repeat(float t, float length)
+        internal static float Repeat(float t, float length)
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         }

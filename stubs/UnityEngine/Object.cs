@@ -102,11 +102,6 @@ namespace UnityEngine
             World.objects.Add(this);
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public bool activeSelf
         {
             get { return _activeSelf; }

@@ -113,10 +113,9 @@ namespace UnityEngine
     {
         public float height = 2f;
         public float radius = 0.5f;
-        public float stepOffset = 0.3f;
+        const float StepOffset = 0.3f;
 
         public Vector3 velocity { get; private set; }
-        public bool isGrounded { get; private set; }
 
         internal override Vector3 LocalSize
         {
@@ -142,15 +141,15 @@ namespace UnityEngine
             float groundTop = float.NegativeInfinity;
             foreach ((Collider other, Bounds b) in blocking)
             {
-                if (b.OverlapsFlat(bounds) && b.max.y <= bottom + stepOffset && b.max.y > groundTop)
+                if (b.OverlapsFlat(bounds) && b.max.y <= bottom + StepOffset && b.max.y > groundTop)
                 {
                     groundTop = b.max.y;
                     ground = other;
                 }
             }
-            isGrounded = ground != null && target <= groundTop + 0.001f;
-            transform.position += Vector3.up * ((isGrounded ? groundTop : target) - bottom);
-            if (isGrounded && motion.y < 0f)
+            bool grounded = ground != null && target <= groundTop + 0.001f;
+            transform.position += Vector3.up * ((grounded ? groundTop : target) - bottom);
+            if (grounded && motion.y < 0f)
             {
                 Hit(ground, Vector3.up * -1f);
             }
@@ -192,7 +191,7 @@ namespace UnityEngine
         Collider Blocker(Vector3 position, List<(Collider, Bounds)> blocking)
         {
             Bounds bounds = new Bounds(position + center, LocalSize);
-            bounds.min.y += stepOffset;
+            bounds.min.y += StepOffset;
             foreach ((Collider other, Bounds b) in blocking)
             {
                 if (bounds.Intersects(b, 0f))
@@ -239,11 +238,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool useGravity = true;
         public bool isKinematic;
-        public float mass = 1f;
 
+        // A body of unit mass.
         public void AddForceAtPosition(Vector3 force, Vector3 position)
         {
-            velocity += force / mass * Time.fixedDeltaTime;
+            velocity += force * Time.fixedDeltaTime;
         }
     }
 
@@ -251,7 +250,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
 
         public Transform transform
         {
@@ -262,7 +260,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const float gravity = -9.81f;
+        const float Gravity = -9.81f;
 
         static readonly Dictionary<(Collider, Collider), bool> _Contacts = new Dictionary<(Collider, Collider), bool>();
 
@@ -320,7 +318,7 @@ namespace UnityEngine
                 if (distance >= 0f && distance <= maxDistance && distance < nearest)
                 {
                     nearest = distance;
-                    hitInfo = new RaycastHit { collider = collider, distance = distance, point = origin + normal * distance };
+                    hitInfo = new RaycastHit { collider = collider, distance = distance };
                 }
             }
             return hitInfo.collider != null;
@@ -364,7 +362,7 @@ namespace UnityEngine
                 }
                 if (body.useGravity)
                 {
-                    body.velocity += Vector3.up * gravity * dt;
+                    body.velocity += Vector3.up * Gravity * dt;
                 }
                 body.transform.position += body.velocity * dt;
                 Collider collider = body.GetComponent<Collider>();

@@ -146,7 +146,7 @@ public class CombatTests : GameTest
         Assert.Contains("Player in Enemy Sight", Log);
         Assert.True(Playing(enemy, "walk"));
         Assert.Equal(30, enemy.followDistance);
-        Assert.Equal(2, enemy.GetComponent<NavMeshAgent>().path.corners.Length);
+        Assert.Equal(NavMeshPathStatus.PathComplete, enemy.GetComponent<NavMeshAgent>().path.status);
 
         Player.position = new Vector3(0f, 1f, 10.5f);
         Engine.Run(0.1f);

@@ -12,7 +12,6 @@ namespace UnityEngine.AI
     public class NavMeshPath
     {
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public Vector3[] corners { get; internal set; } = new Vector3[0];
     }
 
     public class NavMeshAgent : Behaviour
@@ -25,7 +24,6 @@ namespace UnityEngine.AI
 
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
-            path.corners = new[] { transform.position, targetPosition };
             path.status = NavMeshPathStatus.PathComplete;
             return true;
         }
