@@ -108,11 +108,16 @@ public static class Program
 
     // Calls a public handler, optionally named with its script (TouchMenu.ContinueGame), on the
     // first active script that has it, as a UI button does; a handler that takes a GameObject is
-    // given the object of the name that follows.
+    // given the object of the name that follows. The Buy handlers are the store's callbacks, not
+    // buttons: the start never calls them.
     static void Click(string handler, string argument)
     {
         string[] parts = handler.Split('.');
         string methodName = parts[parts.Length - 1];
+        if (methodName.StartsWith("Buy"))
+        {
+            throw new ArgumentException(handler);
+        }
         foreach (MonoBehaviour script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
             if (parts.Length == 2 && script.GetType().Name != parts[0])

@@ -311,7 +311,9 @@ public class MenuTests : GameTest
     public void PurchasesSwitchTheButtonsTurnAdsOffAndPersist()
     {
         StartMainMenu();
-        Click("MainMenu.BuyDisableAdvertisement");
+        Click("MainMenu.BuyUltimate");
+        Assert.False(Settings._UltimateEdition);
+        Find<MainMenu>("MainMenu").BuyDisableAdvertisement();
         Assert.False(Active("MainMenu/Canvas/StartMenu/Buttons/DisableAds"));
         Assert.True(Active("MainMenu/Canvas/StartMenu/Buttons/Ultimate"));
         Engine.Frame();
@@ -322,7 +324,7 @@ public class MenuTests : GameTest
         Assert.False(Active("MainMenu/Canvas/StartMenu/Buttons/Ultimate"));
         Assert.False(Active("MenuLights/FlickerLight_1"));
         Assert.True(Active("MenuLights/FlickerLight_4"));
-        Click("MainMenu.BuyFailed");
+        Find<MainMenu>("MainMenu").BuyFailed();
         Assert.Contains("Purchase Failed", Log);
 
         Restart();

@@ -112,7 +112,7 @@ public class PauseTests : GameTest
         Assert.False(Active(Menus + "DemoEndMenu/Buttons/BuyUltimate"));
         Assert.True(Active(Menus + "DemoEndMenu/Buttons/DemoContinue"));
         Assert.True(SaveGame.Load<SaveTypeSettings>("Settings")._UltimateEdition);
-        Click("TouchMenu.BuyFailed");
+        Find<TouchMenu>("Player/Interface/TouchMenu").BuyFailed();
         Assert.Contains("Purchase Failed", Log);
         Click("TouchMenu.ShowGDPRDialogue");
         Assert.True(Active("Settings/Canvas"));
