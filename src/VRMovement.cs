@@ -139,6 +139,11 @@ public class VRMovement : MonoBehaviour {
             // Stopping also zeroes speed, so movement does not carry on.
             _RBCC.SetSpeed(0);
         }
+        else
+        {
+            // Starting again restores the speed of the current walk or run mode.
+            _RBCC.FadeToSpeed(_Walkmode, 0.8f);
+        }
     }
 
 }

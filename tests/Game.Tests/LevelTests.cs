@@ -292,6 +292,10 @@ public class LevelTests : GameTest
         Engine.Frame();
         VRMovement gaze = Find<VRMovement>("Player");
 
+        Look(20f, 180f);
+        Assert.True(gaze.moveForward);
+        Assert.True(Walked(() => { }, 1f) > 0.5f);
+        Look(5f, 180f);
         Look(50f, 180f);
         Assert.True(gaze.moveForward);
         Assert.Contains("RunMode", Log);
