@@ -25,8 +25,7 @@ namespace UnityEngine
         // Runs frames for the given seconds of frame time (unscaled).
         public static void Run(float seconds)
         {
-            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-            for (int i = 0; i < frames; i++)
+            for (int i = Frames(seconds); i > 0; i--)
             {
                 World.Frame();
             }

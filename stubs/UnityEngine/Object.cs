@@ -120,14 +120,7 @@ namespace UnityEngine
             }
             bool wasActive = activeInHierarchy;
             _activeSelf = value;
-            if (value && activeInHierarchy)
-            {
-                World.AwakeTree(this);
-            }
-            else if (!value && wasActive)
-            {
-                World.StopCoroutinesInTree(this);
-            }
+            World.ActivityChanged(this, wasActive);
         }
 
         public T AddComponent<T>() where T : Component

@@ -25,6 +25,12 @@ namespace UnityEngine
             get { return GetComponentInParent<Rigidbody>(); }
         }
 
+        // What hits and contacts report: the body's transform, else the collider's own.
+        internal Transform BodyTransform
+        {
+            get { return attachedRigidbody ? attachedRigidbody.transform : transform; }
+        }
+
         internal bool Live
         {
             get { return this && enabled && gameObject.activeInHierarchy; }
@@ -229,7 +235,7 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return collider.attachedRigidbody ? collider.attachedRigidbody.transform : collider.transform; }
+            get { return collider.BodyTransform; }
         }
     }
 
@@ -253,7 +259,7 @@ namespace UnityEngine
 
         public Transform transform
         {
-            get { return collider.attachedRigidbody ? collider.attachedRigidbody.transform : collider.transform; }
+            get { return collider.BodyTransform; }
         }
     }
 
@@ -388,6 +394,7 @@ namespace UnityEngine
 
             List<Collider> colliders = Colliders();
             Bounds[] boxes = colliders.ConvertAll(c => c.WorldBounds()).ToArray();
+            Rigidbody[] bodies = colliders.ConvertAll(c => c.attachedRigidbody).ToArray();
             HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -395,7 +402,8 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (a.gameObject == b.gameObject || !Moves(a) && !Moves(b) || (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody)
+                    bool aMoves = a is CharacterController || bodies[i] != null, bMoves = b is CharacterController || bodies[j] != null;
+                    if (a.gameObject == b.gameObject || !aMoves && !bMoves || (bodies[i] != null && bodies[i] == bodies[j])
                         || !boxes[i].Intersects(boxes[j], trigger ? 0f : 0.01f))
                     {
                         continue;
@@ -425,11 +433,6 @@ namespace UnityEngine
                 }
                 _Contacts.Remove(pair);
             }
-        }
-
-        static bool Moves(Collider collider)
-        {
-            return collider is CharacterController || collider.attachedRigidbody != null;
         }
 
         static void Message(Collider a, Collider b, string message, object toA, object toB)
