@@ -174,6 +174,7 @@ public static class SceneBuilder
         objWeapon weapon = pistol.AddComponent<objWeapon>();
         pistol.GetComponent<Interactable>().actionEvent.AddListener(weapon.Action);
         pistol.GetComponent<Interactable>().actionEvent.AddListener(rig.RightHand.Armed);
+        pistol.GetComponent<Interactable>().actionEvent.AddListener(weapon.DestroyThisItem);
 
         GameObject book = Interactable(objects, "Book", new Vector3(-1.5f, 1.6f, 0f), new Vector3(0.3f, 0.3f, 0.3f));
         book.AddComponent<objWatchable>();
@@ -209,12 +210,21 @@ public static class SceneBuilder
         trigger.AddComponent<EventerCollision>();
         Box(trigger, new Vector3(2f, 2f, 2f), true);
 
-        // Stage 2 opens the front door.
+        // Stage 2 opens the front door and is a checkpoint.
         management.GetComponent<Stages>()._StageEvents[2].AddListener(door.OpenDoorManual);
+        management.GetComponent<Stages>()._StageEvents[2].AddListener(management.Save);
 
         GameObject barrier = Make("DemoBarrier", objects, new Vector3(0f, 1f, 20f));
         Box(barrier, new Vector3(4f, 2f, 0.2f));
         barrier.AddComponent<DemoBarrier>();
+
+        // Just before the barrier, in the demo, the demo-end menu opens.
+        Eventer demoEnd = Make("DemoEnd", barrier).AddComponent<Eventer>();
+        demoEnd._Action.AddListener(rig.Root.GetComponentInChildren<TouchMenu>().LoadDemoEndMenu);
+        GameObject demoEndTrigger = Make("Trigger", demoEnd.gameObject, new Vector3(0f, 0f, -0.8f));
+        demoEndTrigger.layer = IgnoreRaycast;
+        demoEndTrigger.AddComponent<EventerCollision>();
+        Box(demoEndTrigger, new Vector3(4f, 2f, 1f), true);
     }
 
     // An enemy stands on its feet, facing the start, with its three audio sources.

@@ -513,16 +513,17 @@ public class InteractionTests : GameTest
     }
 
     [Fact]
-    public void WeaponsFlyToTheTrayRemoveablesDropAndEnablersEnableTheirObject()
+    public void WeaponsArmTheHandAndLeaveTheTrayRemoveablesDropAndEnablersEnableTheirObject()
     {
         StartLevel(false);
         Aim(0f, 90f);
         Fire();
-        Engine.Run(2f);
-        Transform pistol = Find(Camera + "/ItemTray/Pistol").transform;
-        AssertNear(Vector3.zero, pistol.localPosition);
-        Assert.Equal(5, pistol.gameObject.layer);
+        Assert.Equal(5, Find("Player/Pistol").layer);
+        Engine.Run(0.6f);
+        Assert.Null(Find("Player/Pistol"));
         Assert.True(Find<RightHand>("Player/Body/UpperBody/RightArm/RightHand").armed);
+        TakeKey();
+        Assert.NotNull(Find(Camera + "/ItemTray/Key"));
 
         GameObject plank = SceneBuilder.Make("Plank", Objects, new Vector3(0f, 3f, 0f));
         plank.AddComponent<Rigidbody>().isKinematic = true;

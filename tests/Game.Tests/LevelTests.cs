@@ -95,7 +95,7 @@ public class LevelTests : GameTest
         Find<Player>("Player").HP = 2;
         Find<Gun>("Player/Body/UpperBody/RightArm/RightHand/Gun").SetAmmo(11);
 
-        Management.Save();
+        Management.GoToStage(2);
 
         SaveTypePlayer player = SaveGame.Load<SaveTypePlayer>("Savegame_2/Player");
         SaveTypeGame game = SaveGame.Load<SaveTypeGame>("Savegame_2/SaveGame");
@@ -103,7 +103,7 @@ public class LevelTests : GameTest
         Assert.Equal(2, player.HP);
         Assert.Equal(11, player.Ammunition);
         Assert.Equal("Level_1", game._Scene);
-        Assert.Equal(1, game._Stage);
+        Assert.Equal(2, game._Stage);
         Assert.Equal(DateTime.Now.ToString("d.M.yyyy"), game._Date);
         Assert.Contains("Saved!", Log);
 

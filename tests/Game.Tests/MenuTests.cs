@@ -335,11 +335,13 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void DemoBarrierGoesOnlyInTheFullEdition()
+    public void DemoBarrierEndsTheDemoAndGoesOnlyInTheFullEdition()
     {
         StartLevel();
         Engine.Frame();
-        Assert.NotNull(Find("Objects/DemoBarrier"));
+        Find("Player").transform.position = new Vector3(0f, 1f, 17f);
+        Program.Play("axis Vertical 1 1.5");
+        Assert.True(Active("Player/Interface/TouchMenu/Canvas/DemoEndMenu"));
 
         Restart();
         StartLevel(true, settings => settings._UltimateEdition = true);
