@@ -143,36 +143,17 @@ public class Interactable : MonoBehaviour
     {
         bool itemAvailable = true;
         bool stageAvailable = true;
+        Transform itemChk = null;
 
         if (dependOnItem)
         {
             // The item is found by child name under the item tray, so itemName must match the
             // child name exactly.
-            Transform itemChk = myItems.Find(itemName);
+            itemChk = myItems.Find(itemName);
 
             if (itemChk != null)
             {
                 itemAvailable = true;
-
-                // The item is consumed as soon as it is found, before the stage check, so a wrong
-                // stage can still use it up.
-                if (_UseUpItem)
-                {
-                    objItem _item = itemChk.GetComponent<objItem>();
-                    if (_item != null)
-                    {
-                        _item.DestroyThisItem();
-                    }
-                }
-
-                objItemPlacement _placement = GetComponent<objItemPlacement>();
-                if (_placement != null)
-                {
-                    _placement.Action(itemChk);
-                    // Disabling the component stops Unity callbacks only; Action can still be
-                    // called directly.
-                    enabled = false;
-                }
             }
             else
             {
@@ -200,6 +181,28 @@ public class Interactable : MonoBehaviour
             {
                 if (itemAvailable && stageAvailable)
                 {
+                    // The item is used up or placed only in the call that unlocks.
+                    if (itemChk != null)
+                    {
+                        if (_UseUpItem)
+                        {
+                            objItem _item = itemChk.GetComponent<objItem>();
+                            if (_item != null)
+                            {
+                                _item.DestroyThisItem();
+                            }
+                        }
+
+                        objItemPlacement _placement = GetComponent<objItemPlacement>();
+                        if (_placement != null)
+                        {
+                            _placement.Action(itemChk);
+                            // Disabling the component stops Unity callbacks only; Action can still be
+                            // called directly.
+                            enabled = false;
+                        }
+                    }
+
                     if (_Interactable_Audio != null)
                     {
                         foreach (Interactable_Audio audio in _Interactable_Audio)

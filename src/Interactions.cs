@@ -49,6 +49,7 @@ public class Interactions : MonoBehaviour {
 
     bool fixedCam = false;
     Vector3 _HeadPosition;
+    Quaternion _HeadRotation;
     float speed = 1f;
 
     Interactable _LastRecognizedInteractable;
@@ -174,9 +175,7 @@ public class Interactions : MonoBehaviour {
             // instead. Once set it is never cleared here.
             VRAutoClick = true;
         } else if (InputMode == 3) { //TouchPhone
-            // GetMouseButton is true on every frame of a touch, so holding a finger calls Action
-            // each frame, unlike the GetKeyDown branches.
-            if (Input.GetMouseButton(0)) {
+            if (Input.GetMouseButtonDown(0)) {
                 Action();
             }
         } else if (InputMode == 4) { //TouchPad
@@ -513,9 +512,9 @@ public class Interactions : MonoBehaviour {
         Vector3 _TargetPosition = _nextTransform.position;
 
         Transform _TransParent = Camera.main.transform.parent;
-        // The head's local position is saved so FixedCamOff can restore it. Rotation is not saved,
-        // so each enter adds another 180° yaw.
+        // The head's local position and rotation are saved so FixedCamOff can restore them.
         _HeadPosition = _TransParent.transform.localPosition;
+        _HeadRotation = _TransParent.transform.localRotation;
 
         _TransParent.transform.position = _TargetPosition;
         Vector3 euler = _TransParent.transform.localEulerAngles;
@@ -532,6 +531,7 @@ public class Interactions : MonoBehaviour {
 
         Transform _TransParent = Camera.main.transform.parent;
         _TransParent.transform.localPosition = _HeadPosition;
+        _TransParent.transform.localRotation = _HeadRotation;
 
         if (_objPickup)
             _objPickup.Show();

@@ -192,9 +192,9 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetMouseButton(int button)
+        public static bool GetMouseButtonDown(int button)
         {
-            return GetKey(KeyCode.Mouse0 + button);
+            return GetKeyDown(KeyCode.Mouse0 + button);
         }
 
         public static float GetAxisRaw(string axisName)

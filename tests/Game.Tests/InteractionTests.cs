@@ -166,7 +166,7 @@ public class InteractionTests : GameTest
     [Theory]
     [InlineData(false, false, false, false, "key F")]
     [InlineData(true, false, false, false, "key F")]
-    [InlineData(true, true, false, true, "key Mouse0")]
+    [InlineData(true, true, false, true, "key Mouse0 0.12")]
     [InlineData(true, true, true, false, "key F")]
     [InlineData(true, true, false, false, "oculus")]
     public void EachModesFireInputReachesAction(bool withSettings, bool useVR, bool useController, bool useVRTouch, string input)
@@ -180,12 +180,12 @@ public class InteractionTests : GameTest
             s.btnFire1 = KeyCode.F;
         });
         Engine.Frame();
-        Aim(0f, -45f);
+        Aim(0f, 45f);
 
         Program.Play(input == "oculus" ? "ovr PrimaryIndexTrigger" : input);
 
-        Assert.Contains("Interactions:Interact", Log);
-        Assert.Same(Tray, Find(Camera + "/ItemTray/Key").transform.parent);
+        Assert.Equal(2, Log.Split("Interactions:Interact").Length);
+        Assert.True(Find<objDrawer>("Objects/Drawer")._State);
     }
 
     [Fact]
@@ -227,7 +227,7 @@ public class InteractionTests : GameTest
     }
 
     [Fact]
-    public void StageLocksOpenOnlyAtTheirStageAndAWrongStageStillUsesUpTheItem()
+    public void StageLocksOpenOnlyAtTheirStageAndTheItemIsUsedUpOnlyWhenTheLockOpens()
     {
         StartLevel(false);
         Interactable stageLock = Locked("Gate", new Vector3(0f, 1.6f, -1.2f), "", 3);
@@ -248,6 +248,11 @@ public class InteractionTests : GameTest
         both.Action();
         Engine.Run(0.6f);
         Assert.True(both.locked);
+        Assert.Equal(1, Tray.childCount);
+        Find<Management>("Management").GoToStage(4);
+        both.Action();
+        Engine.Run(0.6f);
+        Assert.False(both.locked);
         Assert.Equal(0, Tray.childCount);
     }
 
@@ -631,6 +636,7 @@ public class InteractionTests : GameTest
         Engine.Frame();
         Fire();
         AssertNear(new Vector3(0f, 0.6f, 0f), head.localPosition);
+        Assert.Equal(180f, head.localEulerAngles.y, 1);
         Assert.True(Find<RBCharacterController>("Player").active);
 
         GameObject portal = SceneBuilder.Interactable(Objects, "Portal", new Vector3(-1.2f, 1.6f, 0.6f), new Vector3(0.2f, 0.2f, 0.2f));
