@@ -27,12 +27,19 @@ public class FlyToPos : MonoBehaviour
             float timeSinceStarted = Time.time - _timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
-            // Positions are always written as local values, even when the start was read in world
-            // space.
-            transform.localPosition = Vector3.Lerp(_startPosition, _endPosition, percentageComplete);
+            // Positions are written in the space the start was read in.
             // Euler angles are interpolated per component, so a turn from 350 to 10 degrees goes
             // the long way round.
-            transform.localEulerAngles = Vector3.Lerp(_startRotation, _endRotation, percentageComplete);
+            if (Local)
+            {
+                transform.localPosition = Vector3.Lerp(_startPosition, _endPosition, percentageComplete);
+                transform.localEulerAngles = Vector3.Lerp(_startRotation, _endRotation, percentageComplete);
+            }
+            else
+            {
+                transform.position = Vector3.Lerp(_startPosition, _endPosition, percentageComplete);
+                transform.eulerAngles = Vector3.Lerp(_startRotation, _endRotation, percentageComplete);
+            }
 
             if (percentageComplete >= 1.0f)
             {

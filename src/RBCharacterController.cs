@@ -54,9 +54,9 @@ public class RBCharacterController : MonoBehaviour
 
         // setting the ground check position beneath the player's feet
         float _Height = _CC.height / 2;
-        // The ground check point lies half the height minus 0.1 below the start position. It is
-        // computed once here, e.g. 0.9 below for height 2.
-        _GroundCheckPosition = this.transform.position;
+        // The ground check point lies half the height minus 0.1 below the player's position, e.g.
+        // 0.9 below for height 2; this offset is added to the current position each frame.
+        _GroundCheckPosition = Vector3.zero;
         _GroundCheckPosition.y -= _Height - 0.1f;
         _Player = GetComponent<Player>();
 
@@ -74,7 +74,7 @@ public class RBCharacterController : MonoBehaviour
         if (active)
         {
             // checking, if the character is on the ground
-            _isGrounded = Physics.CheckSphere(_GroundCheckPosition, GroundDistance, Ground, QueryTriggerInteraction.Ignore);
+            _isGrounded = Physics.CheckSphere(this.transform.position + _GroundCheckPosition, GroundDistance, Ground, QueryTriggerInteraction.Ignore);
 
             // calculating move force using the move direction with the acceleration
             Vector3 _MoveForce = Vector3.zero;

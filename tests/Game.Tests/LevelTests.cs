@@ -151,7 +151,8 @@ public class LevelTests : GameTest
     [Fact]
     public void KeysWalkRelativeToTheCameraRunOnTheSecondButtonWithFootsteps()
     {
-        StartLevel(false);
+        // Placed a little above the floor, the player lands and walks from there.
+        StartLevel(false, null, () => Player.position = new Vector3(0f, 1.2f, 0f));
         Look(0f, 180f);
         float walked = Walked(() => Engine.HoldKey(KeyCode.W, 1f), 1f);
         Assert.InRange(walked, 2.7f, 2.95f);

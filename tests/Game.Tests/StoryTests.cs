@@ -217,6 +217,11 @@ public class StoryTests : GameTest
         Engine.Run(1.1f);
         AssertNear(new Vector3(1f, 0f, 0f), crate.transform.localPosition);
         Assert.Equal(stopped, raven.transform.localPosition);
+
+        fly._TargetPosition = new Vector3(2f, 6f, 0f);
+        fly.Action(false);
+        Engine.Run(3f);
+        AssertNear(new Vector3(2f, 6f, 0f), raven.transform.position);
     }
 
     [Fact]
