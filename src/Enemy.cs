@@ -847,6 +847,11 @@ public class Enemy : MonoBehaviour
                     followDistance = followAngryDistance;
                 }
 
+                // The routine started in Awake is stopped first, so one EnemyRoutine runs at a time.
+                if (enemyCoroutine != null)
+                {
+                    StopCoroutine(enemyCoroutine);
+                }
                 enemyCoroutine = StartCoroutine(EnemyRoutine());
             }
         }

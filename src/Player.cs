@@ -347,18 +347,19 @@ public class Player : MonoBehaviour
                     _Voice.PlayOneShot(HitSound3);
 
                 // Each lower HP level adds an overlay and 0.2 heartbeat volume, and HealthRegain
-                // removes them in reverse order. Only the branch matching the resulting HP runs.
-                if (HP == 3)
+                // removes them in reverse order. Every level the hit crossed runs, from the HP
+                // before the hit down to the HP after it.
+                if (HP <= 3 && HP + _Strength > 3)
                 {
                     _DmgFX1.FadeIn();
                     _Heartbeat.Play();
                 }
-                if (HP == 2)
+                if (HP <= 2 && HP + _Strength > 2)
                 {
                     _DmgFX2.FadeIn();
                     _Heartbeat.volume = _Heartbeat.volume + 0.2f;
                 }
-                if (HP == 1)
+                if (HP <= 1 && HP + _Strength > 1)
                 {
                     _DmgFX3.FadeIn();
                     _Heartbeat.volume = _Heartbeat.volume + 0.2f;

@@ -211,10 +211,16 @@ public class CombatTests : GameTest
     [Fact]
     public void HitsPlayAReactionAndDeathRemovesTheBody()
     {
-        StartLevel(false);
+        StartLevel(false, null, () => SceneBuilder.Enemy(Find("Objects"), "Woken", new Vector3(8f, 0f, 10f)));
         Enemy enemy = Zombie;
         enemy.destroyAfterDeath = true;
+        Enemy woken = Find<Enemy>("Objects/Woken");
+        woken.AttackPlayer();
         Engine.Frame();
+        woken.GetHit(1);
+        Engine.Run(0.2f);
+        Assert.False(Playing(woken, "walk"));
+        Assert.False(Find<AudioSource>("Objects/Woken/WalkAudio").isPlaying);
 
         enemy.GetHit(1);
         Assert.False(enemy.wait);
@@ -328,6 +334,15 @@ public class CombatTests : GameTest
         Assert.Equal(4, player.HP);
         Assert.False(heartbeat.isPlaying);
         Assert.True(overlays[0].color.a < 0.1f);
+
+        // On hard a hit costs two levels, and both levels' effects run.
+        Restart();
+        StartLevel(true, s => s.difficulty = 3);
+        Find<Player>("Player").GetHit(1);
+        Engine.Run(1.1f);
+        Assert.Equal(2, Find<Player>("Player").HP);
+        Assert.True(Find<AudioSource>("Player/Heartbeat").isPlaying);
+        Assert.True(Find<UnityEngine.UI.Image>("Player/Body/UpperBody/Head/Camera/FXCanvas/Damage1").color.a > 0.9f);
     }
 
     [Fact]
