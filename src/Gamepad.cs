@@ -37,7 +37,7 @@ public class Gamepad : MonoBehaviour {
 
 	float deadZone = 0.1f;
 
-	void Start () {
+	void OnEnable () {
 		tex = transform.Find ("Description").GetComponent<Text> ();
 		actImage = transform.Find ("GamepadImage").GetComponent<Image> ();
 		StartCoroutine (GamepadConfig());
@@ -65,6 +65,7 @@ public class Gamepad : MonoBehaviour {
 
 		int key = 1;
 		lastbtn = KeyCode.None;
+		actualbtn = KeyCode.None;
 		yAxis = null;
 		xAxis = null;
 
@@ -79,11 +80,11 @@ public class Gamepad : MonoBehaviour {
 			}
 			if (Input.GetAxisRaw ("Horizontal") >= deadZone) {
 				yAxis = "Horizontal";
-				invertYAxis = true;
+				invertYAxis = false;
 			}
 			if (Input.GetAxisRaw ("Horizontal") <= -deadZone) {
 				yAxis = "Horizontal";
-				invertYAxis = false;
+				invertYAxis = true;
 			}
 
 			if (yAxis != null) {
@@ -118,11 +119,11 @@ public class Gamepad : MonoBehaviour {
 			if (yAxis == "Horizontal") {
 				if (Input.GetAxisRaw ("Vertical") >= deadZone) {
 					xAxis = "Vertical";
-					invertXAxis = false;
+					invertXAxis = true;
 				}
 				if (Input.GetAxisRaw ("Vertical") <= -deadZone) {
 					xAxis = "Vertical";
-					invertXAxis = true;
+					invertXAxis = false;
 				}
 			} else {
 				if (Input.GetAxisRaw ("Horizontal") >= deadZone) {

@@ -102,7 +102,7 @@ public class Management : MonoBehaviour
             gameSave._Scene = currentScene.name;
             gameSave._Stage = Stage;
             gameSave._Date = System.DateTime.Now.Date.ToString("d.M.yyyy");
-            gameSave._Time = System.DateTime.Now.ToString("hh:mm");
+            gameSave._Time = System.DateTime.Now.ToString("HH:mm");
 
             //save as unity saved game pro
             SaveGame.Save<SaveTypePlayer>("Savegame_" + slot + "/Player", playerSave);

@@ -95,7 +95,14 @@ public class LevelTests : GameTest
         Find<Player>("Player").HP = 2;
         Find<Gun>("Player/Body/UpperBody/RightArm/RightHand/Gun").SetAmmo(11);
 
+        // Saved at a known afternoon hour: the local zone is moved so that it is 15 o'clock.
+        int offset = (15 - DateTime.UtcNow.Hour + 36) % 24 - 12;
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+        TimeZoneInfo.ClearCachedData();
+        string date = DateTime.Now.ToString("d.M.yyyy");
         Management.GoToStage(2);
+        Environment.SetEnvironmentVariable("TZ", null);
+        TimeZoneInfo.ClearCachedData();
 
         SaveTypePlayer player = SaveGame.Load<SaveTypePlayer>("Savegame_2/Player");
         SaveTypeGame game = SaveGame.Load<SaveTypeGame>("Savegame_2/SaveGame");
@@ -104,7 +111,8 @@ public class LevelTests : GameTest
         Assert.Equal(11, player.Ammunition);
         Assert.Equal("Level_1", game._Scene);
         Assert.Equal(2, game._Stage);
-        Assert.Equal(DateTime.Now.ToString("d.M.yyyy"), game._Date);
+        Assert.Equal(date, game._Date);
+        Assert.StartsWith("15:", game._Time);
         Assert.Contains("Saved!", Log);
 
         Restart();

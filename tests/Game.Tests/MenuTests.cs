@@ -262,6 +262,11 @@ public class MenuTests : GameTest
         Click("SelectMenu_VRMode");
         Click("VRMenu_GamepadInput");
         Engine.Frame();
+        Program.Play("key Q");
+        Engine.Frame();
+        Click("GamepadMenu_Back");
+        Click("VRMenu_GamepadInput");
+        Engine.Frame();
         Assert.Equal("press up", Text("MainMenu/Canvas/VRGamepad/Description"));
 
         foreach (string key in new[] { "W", "A", "S", "D", "F", "LeftShift" })
@@ -305,6 +310,23 @@ public class MenuTests : GameTest
         Assert.False(Settings.xAxisInv);
         Assert.Equal(KeyCode.JoystickButton0, Settings.btnFire1);
         Assert.Equal(KeyCode.JoystickButton1, Settings.btnFire2);
+
+        // A stick turned round: up taught on Horizontal, left on Vertical, still walk forward and left.
+        Restart();
+        StartMainMenu();
+        Click("VRMenu_GamepadInput");
+        Engine.Frame();
+        foreach (string line in new[] { "axis Horizontal 1", "axis Vertical 1", "key JoystickButton0", "key JoystickButton1" })
+        {
+            Program.Play(line);
+            Engine.Frame();
+        }
+        Engine.Run(1f);
+        Transform player = Find("Player").transform;
+        Program.Play("axis Horizontal 1 0.5");
+        Assert.True(player.position.z > 0.5f && Mathf.Abs(player.position.x) < 0.1f);
+        Program.Play("axis Vertical 1 0.5");
+        Assert.True(player.position.x < -0.5f);
     }
 
     [Fact]
