@@ -205,10 +205,7 @@ public static class SceneBuilder
         eventerScript.atStage = 1;
         eventerScript.goToNextStage = true;
         eventer.AddComponent<Event_Audio>()._AudioClip = Clip("Whisper", 1f);
-        GameObject trigger = Make("Trigger", eventer);
-        trigger.layer = IgnoreRaycast;
-        trigger.AddComponent<EventerCollision>();
-        Box(trigger, new Vector3(2f, 2f, 2f), true);
+        EventerTrigger(eventer, Vector3.zero, new Vector3(2f, 2f, 2f));
 
         // Stage 2 opens the front door and is a checkpoint.
         management.GetComponent<Stages>()._StageEvents[2].AddListener(door.OpenDoorManual);
@@ -221,10 +218,16 @@ public static class SceneBuilder
         // Just before the barrier, in the demo, the demo-end menu opens.
         Eventer demoEnd = Make("DemoEnd", barrier).AddComponent<Eventer>();
         demoEnd._Action.AddListener(rig.Root.GetComponentInChildren<TouchMenu>().LoadDemoEndMenu);
-        GameObject demoEndTrigger = Make("Trigger", demoEnd.gameObject, new Vector3(0f, 0f, -0.8f));
-        demoEndTrigger.layer = IgnoreRaycast;
-        demoEndTrigger.AddComponent<EventerCollision>();
-        Box(demoEndTrigger, new Vector3(4f, 2f, 1f), true);
+        EventerTrigger(demoEnd.gameObject, new Vector3(0f, 0f, -0.8f), new Vector3(4f, 2f, 1f));
+    }
+
+    // A trigger box under an Eventer that reports the player walking in.
+    public static void EventerTrigger(GameObject eventer, Vector3 localPosition, Vector3 size)
+    {
+        GameObject trigger = Make("Trigger", eventer, localPosition);
+        trigger.layer = IgnoreRaycast;
+        trigger.AddComponent<EventerCollision>();
+        Box(trigger, size, true);
     }
 
     // An enemy stands on its feet, facing the start, with its three audio sources.

@@ -22,10 +22,7 @@ public class StoryTests : GameTest
         target.AddComponent<EventerRaycast>();
         if (withCollision)
         {
-            GameObject trigger = SceneBuilder.Make("Zone", go, new Vector3(0f, 1f, -3f));
-            trigger.layer = 2;
-            SceneBuilder.Box(trigger, new Vector3(2f, 2f, 2f), true);
-            trigger.AddComponent<EventerCollision>();
+            SceneBuilder.EventerTrigger(go, new Vector3(0f, 1f, -3f), new Vector3(2f, 2f, 2f));
         }
         Engine.Frame();
         return eventer;
