@@ -22,7 +22,8 @@ public class Arm : MonoBehaviour {
    }
    void Update() {
       Vector3 eulerAngles = _Camera.eulerAngles;
-      float eulX = eulerAngles.x;
+      // The engine reports pitch from 0 to 360; an upward look (340) is read as negative (-20).
+      float eulX = eulerAngles.x > 180 ? eulerAngles.x - 360 : eulerAngles.x;
       float eulY = eulerAngles.y;
 
       // Pitch is only remembered while the camera looks between -35 and 15 degrees; outside that

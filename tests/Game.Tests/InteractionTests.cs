@@ -198,7 +198,13 @@ public class InteractionTests : GameTest
         Transform leftArm = Find("Player/Body/UpperBody/LeftArm").transform;
         Assert.Equal(60f, leftArm.eulerAngles.y, 0);
         Assert.Equal(10f, leftArm.eulerAngles.x, 0);
-        Assert.Equal(60f, Find("Player/Body/UpperBody/RightArm").transform.eulerAngles.y, 0);
+        Transform rightArm = Find("Player/Body/UpperBody/RightArm").transform;
+        Assert.Equal(60f, rightArm.eulerAngles.y, 0);
+
+        // The locked right arm follows an upward look too, which the engine reports as 340.
+        Aim(-20f, 60f);
+        Engine.Run(1.5f);
+        Assert.Equal(340f, rightArm.eulerAngles.x, 0);
     }
 
     [Fact]
