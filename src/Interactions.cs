@@ -198,8 +198,8 @@ public class Interactions : MonoBehaviour {
     void FixedUpdate() {
         if (_Watching) {
             // GetComponentInChildren also searches the slot itself and returns null if no
-            // Interactable is found, so .transform throws before the null check below is reached.
-            Transform _TmpFix = _WatchSlot.GetComponentInChildren<Interactable>().transform;
+            // Interactable is found, e.g. when the watched object's Interactable sits on its parent.
+            Interactable _TmpFix = _WatchSlot.GetComponentInChildren<Interactable>();
             if (_TmpFix != null) {
                 // With factor deltaTime*40, about 0.8 at 50 Hz, the object closes roughly 80% of
                 // its remaining gap to the slot origin each physics step.

@@ -586,6 +586,17 @@ public class InteractionTests : GameTest
         AssertNear(new Vector3(-1.5f, 1.6f, 0f), book.position);
         Assert.Equal(0, book.gameObject.layer);
         Assert.True(Find<RBCharacterController>("Player").active);
+
+        // A watchable part whose Interactable sits on its parent is watched without errors.
+        GameObject shelf = SceneBuilder.Interactable(Objects, "Shelf", new Vector3(0f, 1.6f, -1.5f), Vector3.zero);
+        GameObject note = SceneBuilder.Make("Note", shelf);
+        note.tag = "Interactable";
+        SceneBuilder.Box(note, new Vector3(0.3f, 0.3f, 0.3f));
+        note.AddComponent<objWatchable>();
+        Aim(0f, 180f);
+        Fire();
+        Engine.Run(0.3f);
+        Assert.Equal("carrySpot", note.transform.parent.name);
         NoErrors();
     }
 
