@@ -25,7 +25,9 @@ public class FlyToPos : MonoBehaviour
         if (_isLerping)
         {
             float timeSinceStarted = Time.time - _timeStartedLerping;
-            float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
+            // A move of zero distance, such as a turn in place, has no duration and completes at
+            // once.
+            float percentageComplete = timeTakenDuringLerp > 0 ? timeSinceStarted / timeTakenDuringLerp : 1f;
 
             // Positions are written in the space the start was read in.
             // Euler angles are interpolated per component, so a turn from 350 to 10 degrees goes
@@ -76,8 +78,6 @@ public class FlyToPos : MonoBehaviour
 
         float distanceToTravel = Vector3.Distance(_startPosition, _endPosition);
 
-        // A zero distance gives a zero duration; the first step then divides to a non-finite
-        // fraction.
         timeTakenDuringLerp = distanceToTravel / lerpSpeed;
     }
 
