@@ -172,6 +172,8 @@ public class Enemy : MonoBehaviour
                     {
                         isIdleRoutine = false;
                         StopCoroutine(idleCoroutine);
+                        // A walk home may have left the agent steering to the point itself.
+                        agent.stoppingDistance = _InitAttackDistance;
                     }
                     if (!isFollowRoutine)   // start followroutine
                     {
@@ -294,7 +296,9 @@ public class Enemy : MonoBehaviour
 
                 myAnim.CrossFade("walk", 0.2f);
                 NewSpeed();
-                // Home counts as reached within 0.3 units on x and z; height is ignored.
+                // Home counts as reached within 0.3 units on x and z; height is ignored. The agent
+                // steers all the way home; following the player sets the attack range back.
+                agent.stoppingDistance = 0;
                 while(Mathf.Abs(myOrigPos.x - transform.position.x) > 0.3 || Mathf.Abs(myOrigPos.z - transform.position.z) > 0.3)
                 {
                     Move(myOrigPos);
@@ -455,7 +459,7 @@ public class Enemy : MonoBehaviour
 
                 if (_LastDoor && _LastDoor.doorStatus == 0)
                 {
-                    _Door.OpenDoorManual();
+                    _LastDoor.OpenDoorManual();
 
                     // Restarting keeps only one CloseDoor watcher running.
                     if (_CloseDoorRoutine != null)
