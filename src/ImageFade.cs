@@ -41,10 +41,10 @@ public class ImageFade : MonoBehaviour {
 	}
 
 	public void FadeOut() {
-		StartCoroutine(FadeToAlpha (0.0f, time));
+		StartCoroutine(FadeToAlpha (minAlpha, time));
 	}
 
 	public void FadeIn() {
-		StartCoroutine(FadeToAlpha (1.0f, time));
+		StartCoroutine(FadeToAlpha (maxAlpha, time));
 	}
 }

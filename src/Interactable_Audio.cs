@@ -19,13 +19,9 @@ public class Interactable_Audio : MonoBehaviour
         _AudioSource = GetComponent<AudioSource>();
         if (_AudioSource == null)
         {
-            // The volume setting is applied only to an existing source, not to one added here.
             _AudioSource = gameObject.AddComponent<AudioSource>();
         }
-        else
-        {
-            _AudioSource.volume = _Volume;
-        }
+        _AudioSource.volume = _Volume;
     }
 
     public void Action()

@@ -66,7 +66,7 @@ public class InteractionHint : MonoBehaviour
         // A missing Icon child disables the hint entirely.
         if (!_Icon)
         {
-            Debug.LogError("Icon & Text missing on: " + transform.parent.name + "/" + transform.name);
+            Debug.LogError("Icon & Text missing on: " + (_ParentTransform ? _ParentTransform.name + "/" : "") + transform.name);
             gameObject.SetActive(false);
         }
     }

@@ -80,6 +80,7 @@ public class Interactions : MonoBehaviour {
         if (cam == null) {
             Debug.LogError("Main camera tag not found in scene!");
             Destroy(gameObject);
+            return;
         }
 
         _Player = GetComponentInParent<Player>();

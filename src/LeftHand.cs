@@ -89,9 +89,10 @@ public class LeftHand : MonoBehaviour {
         _TargetPosition = _OriginalPosition;
 
         // If a hide was pending or running, it is cancelled and the hand returns at slow speed to
-        // avoid a snap. The handle is not cleared, so later shows also use slowspeed.
+        // avoid a snap. The handle is cleared, so later shows use the normal speed.
         if (HideHandRoutine != null) {
             StopCoroutine(HideHandRoutine);
+            HideHandRoutine = null;
             speed = slowspeed;
         }
 
@@ -119,6 +120,7 @@ public class LeftHand : MonoBehaviour {
         }
         _Renderer.enabled = false;
         Animation_Idle();
+        HideHandRoutine = null;
         yield return null;
     }
 

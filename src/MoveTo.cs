@@ -18,6 +18,7 @@ public class MoveTo : MonoBehaviour {
 			transform.localPosition = _NewPosition;
 			yield return null;
 		}
+		transform.localPosition = _NextPosition;
 	}
 
 	public void SetPosition(Vector3 _NextPosition) {

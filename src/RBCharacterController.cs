@@ -199,6 +199,7 @@ public class RBCharacterController : MonoBehaviour
 
             yield return null;
         }
+        _actMaxSpeed = aValue;
     }
 
     public void Enable()

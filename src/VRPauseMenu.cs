@@ -243,7 +243,7 @@ public class VRPauseMenu : MonoBehaviour
 		_Interactions.ModForPauseExit();
 
 		// In Oculus mode exit goes back to the main menu scene; otherwise the application quits.
-		if(_Settings.OculusVR == true)
+		if(_Settings && _Settings.OculusVR == true)
 		{
 			StartCoroutine(LoadMenu());
 		}

@@ -29,9 +29,8 @@ public class objItemPlacement : MonoBehaviour {
             float percentageComplete = timeSinceStarted / timeTakenDuringLerp;
 
             item.localPosition = Vector3.Lerp(_startPosition, _endPosition, percentageComplete);
-            // Euler angles are interpolated component-wise, so 350 to 10 turns 340 degrees instead
-            // of 20.
-            item.localEulerAngles = Vector3.Lerp(_startRotation, _endRotation, percentageComplete);
+            // The rotation turns the short way, so 350 to 10 turns 20 degrees.
+            item.localRotation = Quaternion.Slerp(Quaternion.Euler(_startRotation), Quaternion.Euler(_endRotation), percentageComplete);
 
             if (percentageComplete >= 1.0f) _isLerping = false;
         }
