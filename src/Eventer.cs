@@ -109,7 +109,7 @@ public class Eventer : MonoBehaviour
                 // exactly, and the stage advances before the events run.
                 if (atStage <= 0)
                 {
-                    DoIt();
+                    RunEvents();
                 }
                 else
                 {
@@ -119,14 +119,14 @@ public class Eventer : MonoBehaviour
                         {
                             myMan.GoToStage(atStage + 1);
                         }
-                        DoIt();
+                        RunEvents();
                     }
                 }
             }
         }
     }
 
-    private void DoIt()
+    private void RunEvents()
     {
         Debug.Log("Event called " + gameObject.name + " Activated");
 

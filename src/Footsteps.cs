@@ -49,26 +49,26 @@ public class Footsteps : MonoBehaviour {
       float _Vol = Random.Range(minVolume, maxVolume);
 
       //Random 
-      int Rnr = Random.Range(1, 5);
+      int _RNG = Random.Range(1, 5);
 
       // Rerolls until the clip differs from the previous one, so the same footstep never plays
       // twice in a row; the first step can be any clip since _LastStepIndex starts at 0.
-      while (Rnr == _LastStepIndex) {
-         Rnr = Random.Range(1, 5);
+      while (_RNG == _LastStepIndex) {
+         _RNG = Random.Range(1, 5);
       }
 
-      _LastStepIndex = Rnr;
+      _LastStepIndex = _RNG;
 
-      if (Rnr == 1) {
+      if (_RNG == 1) {
          _Footsteps.PlayOneShot(footStepClip1, _Vol);
 
-      } else if (Rnr == 2) {
+      } else if (_RNG == 2) {
          _Footsteps.PlayOneShot(footStepClip2, _Vol);
 
-      } else if (Rnr == 3) {
+      } else if (_RNG == 3) {
          _Footsteps.PlayOneShot(footStepClip3, _Vol);
 
-      } else if (Rnr == 4) {
+      } else if (_RNG == 4) {
          _Footsteps.PlayOneShot(footStepClip4, _Vol);
 
       }

@@ -28,7 +28,7 @@ public class Gun : MonoBehaviour {
     /// </summary>
     Enemy[] _Enemies;
 
-    int _SunSndRNG;
+    int _ShotSndRNG;
 
     void Start() {
 
@@ -138,11 +138,11 @@ public class Gun : MonoBehaviour {
 
         int _RNG = Random.Range(0, 3);
         // Rerolls so the same shot sound never plays twice in a row.
-        while (_RNG == _SunSndRNG) {
+        while (_RNG == _ShotSndRNG) {
             _RNG = Random.Range(0, 3);
         }
 
-        _SunSndRNG = _RNG;
+        _ShotSndRNG = _RNG;
 
         if (_RNG == 0) {
             PlayAudio(_Shoot_1);

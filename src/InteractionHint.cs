@@ -40,10 +40,10 @@ public class InteractionHint : MonoBehaviour
             }
         }
 
-        Transform tempIcon = transform.Find("Icon");
-        if (tempIcon != null)
+        Transform iconTransform = transform.Find("Icon");
+        if (iconTransform != null)
         {
-            _Icon = tempIcon.gameObject;
+            _Icon = iconTransform.gameObject;
             _OriginalIconScale = _Icon.transform.localScale;
 
             _IconRenderer = _Icon.GetComponent<SpriteRenderer>();

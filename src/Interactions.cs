@@ -107,16 +107,16 @@ public class Interactions : MonoBehaviour {
         if (_TouchControls)
             _TouchControls.Mode_Standard();
 
-        GameObject tmpPickup = GameObject.FindWithTag("Pickupables");
-        if (tmpPickup)
-            _PickupParent = tmpPickup.transform;
+        GameObject pickupables = GameObject.FindWithTag("Pickupables");
+        if (pickupables)
+            _PickupParent = pickupables.transform;
 
         string myTmpParent = transform.parent.name;
 
         if (_WatchSlot == null || !_WatchSlot.gameObject.activeInHierarchy) {
-            Transform tempCarrSpot = transform.parent.Find("CarryArm").Find("carrySpot");
-            if (tempCarrSpot) {
-                _WatchSlot = tempCarrSpot;
+            Transform carrySpot = transform.parent.Find("CarryArm").Find("carrySpot");
+            if (carrySpot) {
+                _WatchSlot = carrySpot;
             } else {
                 GameObject newSlot = new GameObject();
                 newSlot.transform.SetParent(cam.transform);
@@ -130,10 +130,10 @@ public class Interactions : MonoBehaviour {
 
         _Management = GameObject.FindWithTag("Management").GetComponent<Management>();
 
-        GameObject _TmpSettings = GameObject.FindGameObjectWithTag("Settings");
-        if(_TmpSettings != null)
+        GameObject _SettingsObj = GameObject.FindGameObjectWithTag("Settings");
+        if(_SettingsObj != null)
         {
-            _Settings = _TmpSettings.GetComponent<Settings>();
+            _Settings = _SettingsObj.GetComponent<Settings>();
             btnFire1 = _Settings.btnFire1;
         }
     }
@@ -200,11 +200,11 @@ public class Interactions : MonoBehaviour {
         if (_Watching) {
             // GetComponentInChildren also searches the slot itself and returns null if no
             // Interactable is found, e.g. when the watched object's Interactable sits on its parent.
-            Interactable _TmpFix = _WatchSlot.GetComponentInChildren<Interactable>();
-            if (_TmpFix != null) {
+            Interactable _WatchedInteractable = _WatchSlot.GetComponentInChildren<Interactable>();
+            if (_WatchedInteractable != null) {
                 // With factor deltaTime*40, about 0.8 at 50 Hz, the object closes roughly 80% of
                 // its remaining gap to the slot origin each physics step.
-                _TmpFix.transform.localPosition = Vector3.Slerp(_TmpFix.transform.localPosition, Vector3.zero, Time.deltaTime * 40);
+                _WatchedInteractable.transform.localPosition = Vector3.Slerp(_WatchedInteractable.transform.localPosition, Vector3.zero, Time.deltaTime * 40);
             }
         } else if (carriedObject) {
             // Eases the carried object back toward the local pose saved when watching began.

@@ -16,7 +16,7 @@ public class LeftHand : MonoBehaviour {
     Vector3 _StartPosition, _TargetPosition;
     Coroutine HideHandRoutine;
 
-    Arm _LefttArm;
+    Arm _LeftArm;
     float origspeed, slowspeed;
 
 
@@ -29,7 +29,7 @@ public class LeftHand : MonoBehaviour {
         _TargetPosition = _HiddenPosition;
         transform.localPosition = _HiddenPosition;
 
-        _LefttArm = GetComponentInParent<Arm>();
+        _LeftArm = GetComponentInParent<Arm>();
 
         origspeed = speed;
         // The slower speed is used for hiding and for re-showing partway through a hide. For
@@ -38,7 +38,7 @@ public class LeftHand : MonoBehaviour {
 
         HideHand();
         // The arm is unlocked once at start. It is never locked here.
-        _LefttArm.UnlockArm();
+        _LeftArm.UnlockArm();
     }
 
     void FixedUpdate() {

@@ -232,11 +232,11 @@ public class TouchMenu : MonoBehaviour {
       _AudioSource.PlayOneShot (_ClickSound);
       Time.timeScale = 1;
       _LoadingMenu.SetActive(true);
-      SaveTypeGame _Load_temp = SaveGame.Load<SaveTypeGame>("Savegame_" + _Settings._SavegameSlot + "/SaveGame");
-      if(_Load_temp != null){
+      SaveTypeGame _LoadedSave = SaveGame.Load<SaveTypeGame>("Savegame_" + _Settings._SavegameSlot + "/SaveGame");
+      if(_LoadedSave != null){
 
         _Settings.loadNextStage = true;
-        SceneManager.LoadScene(_Load_temp._Scene);
+        SceneManager.LoadScene(_LoadedSave._Scene);
       } else {
 
         _Settings.loadNextStage = false;

@@ -30,9 +30,9 @@ public class ZombieAnimated_Head : MonoBehaviour
         }
 
         // The idle pose looks forward with the direction tipped down by 0.8.
-        Vector3 VecDummy = transform.forward;
-        VecDummy.y -= 0.8f;
-        _LookIdleRotation = Quaternion.LookRotation(VecDummy);
+        Vector3 idleLookDirection = transform.forward;
+        idleLookDirection.y -= 0.8f;
+        _LookIdleRotation = Quaternion.LookRotation(idleLookDirection);
 
     }
 
@@ -41,11 +41,11 @@ public class ZombieAnimated_Head : MonoBehaviour
     {
         if (LookAtPlayer)
         {
-            Vector3 _HeightOffsetDummy = transform.position;
+            Vector3 _AimOrigin = transform.position;
             // Aims from 0.5 units below the head's pivot.
-            _HeightOffsetDummy.y -= 0.5f;
+            _AimOrigin.y -= 0.5f;
 
-            Vector3 _DirectionVector = _PlayerTransform.position - _HeightOffsetDummy;
+            Vector3 _DirectionVector = _PlayerTransform.position - _AimOrigin;
 
             // Turns at most 36 × fixedDeltaTime degrees per frame: 0.72° with a 0.02 step.
             // Returning to idle runs at half that.

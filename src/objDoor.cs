@@ -294,11 +294,11 @@ public class objDoor : MonoBehaviour {
     }
 
     private void PlayOpenAudio() {
-        // Random.Range with int bounds excludes the upper one, so rond is 0 or 1, about even odds
+        // Random.Range with int bounds excludes the upper one, so _RNG is 0 or 1, about even odds
         // of each clip.
-        int rond = Random.Range(0, 2);
+        int _RNG = Random.Range(0, 2);
 
-        if (rond < 1) {
+        if (_RNG < 1) {
             if (doorOpenSound != null) audSource.PlayOneShot(doorOpenSound);
         } else {
             if (doorOpenSound2 != null) audSource.PlayOneShot(doorOpenSound2);
@@ -306,9 +306,9 @@ public class objDoor : MonoBehaviour {
     }
 
     private void PlayCloseAudio() {
-        int rond = Random.Range(0, 2);
+        int _RNG = Random.Range(0, 2);
 
-        if (rond < 1) {
+        if (_RNG < 1) {
             if (doorCloseSound != null) audSource.PlayOneShot(doorCloseSound);
         } else {
             if (doorCloseSound2 != null) audSource.PlayOneShot(doorCloseSound2);

@@ -103,9 +103,9 @@ public class objDrawer : MonoBehaviour {
     }
 
     private void PlayOpenAudio() {
-        int rond = Random.Range(0, 2);
+        int _RNG = Random.Range(0, 2);
 
-        if (rond < 1) {
+        if (_RNG < 1) {
             if (doorOpenSound != null) audSource.PlayOneShot(doorOpenSound);
         } else {
             if (doorOpenSound2 != null) audSource.PlayOneShot(doorOpenSound2);
@@ -113,9 +113,9 @@ public class objDrawer : MonoBehaviour {
     }
 
     private void PlayCloseAudio() {
-        int rond = Random.Range(0, 2);
+        int _RNG = Random.Range(0, 2);
 
-        if (rond < 1) {
+        if (_RNG < 1) {
             if (doorCloseSound != null) audSource.PlayOneShot(doorCloseSound);
         } else {
             if (doorCloseSound2 != null) audSource.PlayOneShot(doorCloseSound2);
