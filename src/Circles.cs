@@ -32,8 +32,8 @@ public class Circles : MonoBehaviour {
 	void Update () {
         if (_Active == true)
         {
-            Vector3 newPositionTarget = Vector3.Lerp(transform.localScale, _TargetScale, Time.deltaTime * _Speed);
-            transform.localScale = newPositionTarget;
+            Vector3 newScale = Vector3.Lerp(transform.localScale, _TargetScale, Time.deltaTime * _Speed);
+            transform.localScale = newScale;
 
             Color targetCol = new Color(_OrigCol.r, _OrigCol.g, _OrigCol.b, Mathf.Lerp(spriteRen.color.a, 0, Time.deltaTime * _Speed));
             spriteRen.color = targetCol;

@@ -237,7 +237,7 @@ public class Enemy : MonoBehaviour
                     idleCoroutine = StartCoroutine(IdleRoutine());
                 }
                 
-                Vector3 _Distance = _Player.transform.position - transform.position;
+                Vector3 _PlayerDirection = _Player.transform.position - transform.position;
                 RaycastHit hit;
                 // Only the Player and Default layers are tested. Default geometry between the two
                 // hides the player; objects on other layers don't.
@@ -245,7 +245,7 @@ public class Enemy : MonoBehaviour
 
                 // The range is followDistance, so a dormant enemy notices the player no farther
                 // than 9 units away by default.
-                if (Physics.Raycast(transform.position, _Distance, out hit, followDistance, layerMask))
+                if (Physics.Raycast(transform.position, _PlayerDirection, out hit, followDistance, layerMask))
                 {
                     
                     if (hit.transform.tag == "Playr")

@@ -5,15 +5,15 @@ using UnityEngine;
 /// </summary>
 public class EventerCollision : MonoBehaviour
 {
-    private Eventer _Event;
+    private Eventer _Eventer;
     public bool _Activated;
 
     void Start()
     {
-        _Event = GetComponentInParent<Eventer>();
-        if (_Event != null)
+        _Eventer = GetComponentInParent<Eventer>();
+        if (_Eventer != null)
         {
-            _Event._UseCollision = true;
+            _Eventer._UseCollision = true;
         }
         else
         {
@@ -28,8 +28,8 @@ public class EventerCollision : MonoBehaviour
         if (!_Activated)
         {
             _Activated = true;
-            _Event._Collision = true;
-            _Event.Action();
+            _Eventer._Collision = true;
+            _Eventer.Action();
         }
     }
 
@@ -38,7 +38,7 @@ public class EventerCollision : MonoBehaviour
         if (_Activated)
         {
             _Activated = false;
-            _Event._Collision = false;
+            _Eventer._Collision = false;
         }
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class EventerRaycast : MonoBehaviour
 {
-    private Eventer _Event;
+    private Eventer _Eventer;
     public bool _Activated;
 
     /// <summary>
@@ -13,10 +13,10 @@ public class EventerRaycast : MonoBehaviour
     /// </summary>
     void Start()
     {
-        _Event = GetComponentInParent<Eventer>();
-        if (_Event != null)
+        _Eventer = GetComponentInParent<Eventer>();
+        if (_Eventer != null)
         {
-            _Event._UseRaycast = true;
+            _Eventer._UseRaycast = true;
         }
         else
         {
@@ -29,8 +29,8 @@ public class EventerRaycast : MonoBehaviour
         if (!_Activated)
         {
             _Activated = true;
-            _Event._Raycast = true;
-            _Event.Action();
+            _Eventer._Raycast = true;
+            _Eventer.Action();
         }
     }
 
@@ -39,7 +39,7 @@ public class EventerRaycast : MonoBehaviour
         if (_Activated)
         {
             _Activated = false;
-            _Event._Raycast = false;
+            _Eventer._Raycast = false;
         }
     }
 }

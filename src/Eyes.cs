@@ -31,9 +31,9 @@ public class Eyes : MonoBehaviour {
       myImage.color = newCol;
    }
 
-   public void FadeAlpha(float aValue, float nextTime) {
+   public void FadeAlpha(float aValue, float aTime) {
 
-      StartCoroutine(FadeToAlpha(aValue, nextTime));
+      StartCoroutine(FadeToAlpha(aValue, aTime));
    }
    /// <summary>
    /// The coroutine loop stops just short of t = 1, so SetEndValue snaps to the exact target alpha

@@ -44,12 +44,11 @@ public class Gun : MonoBehaviour {
         if (_GOSettings != null) {
             Settings _Settings = _GOSettings.GetComponent<Settings>();
 
-            // This local hides the _Ammo field; a positive setting replaces all ammo, and zero or
-            // less keeps the inspector value.
-            int _Ammo = _Settings._Ammunition;
+            // A positive setting replaces all ammo, and zero or less keeps the inspector value.
+            int _SettingsAmmo = _Settings._Ammunition;
 
-            if (_Ammo > 0) {
-                SetAmmo(_Ammo);
+            if (_SettingsAmmo > 0) {
+                SetAmmo(_SettingsAmmo);
             }
         }
 

@@ -681,8 +681,8 @@ public class Interactions : MonoBehaviour {
         // A drop is refused if Default or Door geometry lies between the camera and the object, or
         // if it is still touching something, so it cannot be left inside walls.
         LayerMask mask = LayerMask.GetMask("Default", "Door");
-        bool _hasClearLine = Physics.Linecast(cam.transform.position, _objPickup.transform.position, mask);
-        if(_hasClearLine == false && _objPickup._CollisionCount == 0) {
+        bool _lineBlocked = Physics.Linecast(cam.transform.position, _objPickup.transform.position, mask);
+        if(_lineBlocked == false && _objPickup._CollisionCount == 0) {
             _PickupObject.SetParent(_PickupParent);
             _objPickup.DisableIsTrigger();
             _objPickup.SetLayerStandard();

@@ -88,11 +88,11 @@ public class Management : MonoBehaviour
 
             //player save
             Transform body = _Player.transform.Find("Body");
-            Transform upperBody = body.Find("UpperBody").Find("Head");
+            Transform head = body.Find("UpperBody").Find("Head");
 
             playerSave._PlayerPosition = _Player.transform.position;
             playerSave._BodyRotation = body.transform.eulerAngles;
-            playerSave._HeadRotation = upperBody.eulerAngles;
+            playerSave._HeadRotation = head.eulerAngles;
             playerSave.HP = _Player.HP;
             playerSave.Ammunition = _Player.GetComponentInChildren<Gun>().GetAmmo();
 

@@ -37,18 +37,18 @@ public class OculusMovement : MonoBehaviour
         if (_RBCC.active)
         {
             bool move = false;
-            bool isRun = false;
+            bool clicked = false;
             if (OVRInput.Get(OVRInput.Touch.PrimaryTouchpad))
             {
                 move = true;
             }
             if (OVRInput.GetDown(OVRInput.Button.PrimaryTouchpad))
             {
-                isRun = true;
+                clicked = true;
             }
 
             // While a snap turn holds wait, all input is ignored and moveDirection drops to zero.
-            if ((active && move && !wait) || (active && isRun && !wait))
+            if ((active && move && !wait) || (active && clicked && !wait))
             {
 
                 Vector2 Direction = OVRInput.Get(OVRInput.Axis2D.PrimaryTouchpad);
@@ -85,7 +85,7 @@ public class OculusMovement : MonoBehaviour
 
                 // A click at the far left or right (already snapped to ±1) snap-turns. A click
                 // near the middle toggles between run and walk speed.
-                if (isRun)
+                if (clicked)
                 {
                     if (Direction.x < -0.55f)
                     {

@@ -585,8 +585,8 @@ public class Player : MonoBehaviour
 
 
         _Interactions.InputMode = 5;
-        OculusMovement _ContrMov = GetComponent<OculusMovement>();
-        _ContrMov.enabled = true;
+        OculusMovement _OculusMov = GetComponent<OculusMovement>();
+        _OculusMov.enabled = true;
         // Halves sideways movement and slows backward movement in RBCharacterController.
         _RBCC._dampXMovement = true;
 

@@ -53,11 +53,11 @@ public class RBCharacterController : MonoBehaviour
         _CC = GetComponent<CharacterController>();
 
         // setting the ground check position beneath the player's feet
-        float _Height = _CC.height / 2;
+        float _HalfHeight = _CC.height / 2;
         // The ground check point lies half the height minus 0.1 below the player's position, e.g.
         // 0.9 below for height 2; this offset is added to the current position each frame.
         _GroundCheckPosition = Vector3.zero;
-        _GroundCheckPosition.y -= _Height - 0.1f;
+        _GroundCheckPosition.y -= _HalfHeight - 0.1f;
         _Player = GetComponent<Player>();
 
         // Caps are taken from inspector values once: 2.9 walking and 2.9 + 0.7 = 3.6 running by

@@ -40,9 +40,9 @@ public class Reticle : MonoBehaviour
                 // the near object, so it is hidden instead.
                 if (_Hit.distance > _MinRayDistance)
                 {
-                    Vector3 _TargetScale = Vector3.zero;
-                    _TargetScale.z = _Hit.distance;
-                    transform.localPosition = _TargetScale;
+                    Vector3 _TargetPosition = Vector3.zero;
+                    _TargetPosition.z = _Hit.distance;
+                    transform.localPosition = _TargetPosition;
 
                     // Scale grows with distance: idle scale 0.01 at 4 units gives 0.04, the same
                     // apparent size.

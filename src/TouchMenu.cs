@@ -32,10 +32,10 @@ public class TouchMenu : MonoBehaviour {
   void Start () {
 
     //Stuff that only has to be loaded once at runtime
-    GameObject _settings = GameObject.FindWithTag ("Settings");
-    if(_settings){
+    GameObject _SettingsObj = GameObject.FindWithTag ("Settings");
+    if(_SettingsObj){
 
-      _Settings = _settings.GetComponent<Settings>();
+      _Settings = _SettingsObj.GetComponent<Settings>();
       _AdService = _Settings.GetComponent<AdService>();
 
       _GDPRConsent = _Settings.transform.Find("Canvas").gameObject;

@@ -17,10 +17,10 @@ public class VRMovement : MonoBehaviour {
     /// Camera pitch in degrees, positive looking down. Between 15 and 70 starts walking; outside
     /// stops it.
     /// </summary>
-    private const int MinRunAngle = 70;   
-    private const int MinWalkAngle = 35; //the angle the player has to look down to update speed
+    private const int MaxRunAngle = 70;   
+    private const int MinRunAngle = 35; //the angle the player has to look down to update speed
     [Tooltip("This has to be an angle from 0° to 90°")]
-    private const int MaxWalkAngle = 15;
+    private const int MinWalkAngle = 15;
 
     [Tooltip("Activate this checkbox if the player shall move when Button is pressed. Otherwise will move on lookdown.")]
     public bool UseTouchButton = false;
@@ -50,14 +50,14 @@ public class VRMovement : MonoBehaviour {
             {
                 // eulerAngles.x is 0 to 360, so looking up reads near 360 and stays outside this
                 // range.
-                if (LookDirection.eulerAngles.x >= MaxWalkAngle && LookDirection.eulerAngles.x <= MinRunAngle)
+                if (LookDirection.eulerAngles.x >= MinWalkAngle && LookDirection.eulerAngles.x <= MaxRunAngle)
                 {
                     SetMove(true);
                 }
             }
             else if (!UseTouchButton && moveForward)
             {
-                if (LookDirection.eulerAngles.x <= MaxWalkAngle || LookDirection.eulerAngles.x >= MinRunAngle)
+                if (LookDirection.eulerAngles.x <= MinWalkAngle || LookDirection.eulerAngles.x >= MaxRunAngle)
                 {
                     SetMove(false);
                 }
@@ -68,7 +68,7 @@ public class VRMovement : MonoBehaviour {
             {
                 // Pitch from 35 to 70 switches to run, 15 to 35 back to walk, with a 0.8 fade
                 // either way.
-                if (LookDirection.eulerAngles.x >= MinWalkAngle && LookDirection.eulerAngles.x <= MinRunAngle)
+                if (LookDirection.eulerAngles.x >= MinRunAngle && LookDirection.eulerAngles.x <= MaxRunAngle)
                 {
                     
                         _Walkmode = false;
@@ -79,7 +79,7 @@ public class VRMovement : MonoBehaviour {
             }
             else
             {
-                if (LookDirection.eulerAngles.x <= MinWalkAngle && LookDirection.eulerAngles.x >= MaxWalkAngle)
+                if (LookDirection.eulerAngles.x <= MinRunAngle && LookDirection.eulerAngles.x >= MinWalkAngle)
                 {
                     _Walkmode = true;
                     _RBCC.FadeToSpeed(true, 0.8f);
