@@ -37,8 +37,6 @@ public class Gun : MonoBehaviour {
         _Renderer = GetComponent<Renderer>();
         _AudSource = GetComponent<AudioSource>();
 
-        RightHand _RH = GetComponentInParent<RightHand>();
-
         GameObject _GOSettings = GameObject.FindGameObjectWithTag("Settings");
 
         if (_GOSettings != null) {
@@ -95,8 +93,7 @@ public class Gun : MonoBehaviour {
     }
 
     public int GetAmmo() {
-        int _Amt = (_Ammo + _AmmoBackup);
-        return _Amt;
+        return _Ammo + _AmmoBackup;
     }
 
     /// <summary>

@@ -111,8 +111,6 @@ public class Interactions : MonoBehaviour {
         if (pickupables)
             _PickupParent = pickupables.transform;
 
-        string myTmpParent = transform.parent.name;
-
         if (_WatchSlot == null || !_WatchSlot.gameObject.activeInHierarchy) {
             Transform carrySpot = transform.parent.Find("CarryArm").Find("carrySpot");
             if (carrySpot) {
@@ -327,9 +325,8 @@ public class Interactions : MonoBehaviour {
                 //if player has the item
                 gotItem = CheckInvForItem(_Interactable.itemName);
                 if (gotItem) {
-                    string _UnlockText = _Interactable._UnlockText;
                     if (myUnderline) {
-                        myUnderline.UpdateText(_UnlockText); //Update Underline text
+                        myUnderline.UpdateText(_Interactable._UnlockText); //Update Underline text
                     }
                     ReticlePositive(true);
                     if (_LeftHand) {
@@ -338,16 +335,14 @@ public class Interactions : MonoBehaviour {
                     }
 
                 } else {
-                    string tempName = _Interactable._Name;
                     if (myUnderline) {
-                        myUnderline.UpdateText(tempName); //Update Underline text
+                        myUnderline.UpdateText(_Interactable._Name); //Update Underline text
                     }
                     ReticleNegative();
                 }
             } else if (_Interactable.stageNumber == _Management.Stage) {
-                string _UnlockText = _Interactable._UnlockText;
                 if (myUnderline) {
-                    myUnderline.UpdateText(_UnlockText); //Update Underline text
+                    myUnderline.UpdateText(_Interactable._UnlockText); //Update Underline text
                 }
                 ReticlePositive(true);
                 if (_LeftHand) {
@@ -355,18 +350,16 @@ public class Interactions : MonoBehaviour {
                     _LeftHand.ShowHand();
                 }
             } else {
-                string tempName = _Interactable._Name;
                 if (myUnderline) {
-                    myUnderline.UpdateText(tempName); //Update Underline text
+                    myUnderline.UpdateText(_Interactable._Name); //Update Underline text
                 }
                 ReticleNegative();
             }
 
             // if interactable is unlocked
         } else {
-            string tempName = _Interactable._Name;
             if (myUnderline) {
-                myUnderline.UpdateText(tempName); //Update Underline text
+                myUnderline.UpdateText(_Interactable._Name); //Update Underline text
             }
             // Collision-triggered interactables show a positive reticle but no push hand, because
             // clicking does nothing. Action skips them too.

@@ -209,8 +209,7 @@ public class Management : MonoBehaviour
 
     public void GoToNextStage()
     {
-        int next = Stage + 1;
-        Stage = next;
+        Stage = Stage + 1;
         _Stages.NextStage(Stage);
     }
 

@@ -110,9 +110,7 @@ public class VRPauseMenu : MonoBehaviour
 		if(_Init == true)
 		{
 			// Change Position
-			Vector3 _TempPos = _PlayerTransform.position;
-
-			transform.position = _TempPos;
+			transform.position = _PlayerTransform.position;
 
 			// Pause nur bestätigen
 			if(_Active == false)

@@ -52,7 +52,7 @@ public class objDrawer : MonoBehaviour {
         }
 
         // Closed position is simply the center. 
-        _ClosedPosition = 0f * Vector3.one;
+        _ClosedPosition = Vector3.zero;
 
         // Move to initial position
         if (_State) _DrawerModel.transform.localPosition = _OpenPosition;

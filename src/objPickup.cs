@@ -56,7 +56,7 @@ public class objPickup : MonoBehaviour {
 
     public void DisableIsTrigger() {
         _Rigidbody.useGravity = true;
-        _Rigidbody.velocity = new Vector3(0f, 0f, 0f);
+        _Rigidbody.velocity = Vector3.zero;
 
         foreach (Collider col in _Colliders)
             col.isTrigger = false;
