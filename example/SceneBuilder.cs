@@ -75,7 +75,7 @@ public static class SceneBuilder
         return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
     }
 
-    static T Text<T>(GameObject parent, string name) where T : Component
+    static T Child<T>(GameObject parent, string name) where T : Component
     {
         return Make(name, parent).AddComponent<T>();
     }
@@ -86,13 +86,13 @@ public static class SceneBuilder
         GameObject difficulty = Make("DifficultyPanel", parent);
         if (textMesh)
         {
-            Text<TextMesh>(graphics, "GraphicsText");
-            Text<TextMesh>(difficulty, "DifficultyText");
+            Child<TextMesh>(graphics, "GraphicsText");
+            Child<TextMesh>(difficulty, "DifficultyText");
         }
         else
         {
-            Text<Text>(graphics, "GraphicsText");
-            Text<Text>(difficulty, "DifficultyText");
+            Child<Text>(graphics, "GraphicsText");
+            Child<Text>(difficulty, "DifficultyText");
         }
         return parent;
     }
@@ -121,8 +121,8 @@ public static class SceneBuilder
         {
             Make("GameBlock_" + slot + "_New", saveButtons);
             GameObject load = Make("GameBlock_" + slot + "_Load", saveButtons);
-            Text<Text>(load, "GameDateTxt");
-            Text<Text>(load, "GameTimeTxt");
+            Child<Text>(load, "GameDateTxt");
+            Child<Text>(load, "GameTimeTxt");
         }
         Make("ConfirmDelete", saves, default(Vector3), false);
 
@@ -133,8 +133,8 @@ public static class SceneBuilder
 
         GameObject gamepad = Make("VRGamepad", canvas, default(Vector3), false);
         gamepad.AddComponent<Gamepad>();
-        Text<Text>(gamepad, "Description");
-        Text<Image>(gamepad, "GamepadImage");
+        Child<Text>(gamepad, "Description");
+        Child<Image>(gamepad, "GamepadImage");
         Make("Loading", canvas, default(Vector3), false);
 
         GameObject lights = Make("MenuLights");
@@ -267,8 +267,8 @@ public static class SceneBuilder
         {
             Make("GameBlock_" + slot + "_New", saves);
             GameObject load = Make("GameBlock_" + slot + "_Load", saves);
-            Text<TextMesh>(load, "GameDateTxt");
-            Text<TextMesh>(load, "GameTimeTxt");
+            Child<TextMesh>(load, "GameDateTxt");
+            Child<TextMesh>(load, "GameTimeTxt");
         }
         SettingsPanels(Make("SettingsMenu", root, default(Vector3), false), true);
         Make("DeleteSavegameMenu", root, default(Vector3), false);

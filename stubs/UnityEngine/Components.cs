@@ -193,13 +193,13 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationClip> _Clips = new Dictionary<string, AnimationClip>();
-        string _Playing;
+        string _PlayingClip;
 
         public AnimationClip clip;
 
         public bool IsPlaying(string name)
         {
-            return _Playing == name;
+            return _PlayingClip == name;
         }
 
         public void AddClip(AnimationClip clip, string newName)
@@ -213,7 +213,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            _Playing = clip.name;
+            _PlayingClip = clip.name;
             return true;
         }
 
@@ -223,13 +223,13 @@ namespace UnityEngine
             {
                 return false;
             }
-            _Playing = animation;
+            _PlayingClip = animation;
             return true;
         }
 
         public void Stop()
         {
-            _Playing = null;
+            _PlayingClip = null;
         }
     }
 }

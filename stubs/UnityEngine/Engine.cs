@@ -146,7 +146,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, (float value, int frames)> axes = new Dictionary<string, (float, int)>();
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> current = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> _Current = new Dictionary<string, float>();
+        static readonly Dictionary<string, float> _AxisValues = new Dictionary<string, float>();
 
         internal static void BeginFrame()
         {
@@ -168,7 +168,7 @@ namespace UnityEngine
             }
             current.Clear();
             current.UnionWith(now);
-            _Current.Clear();
+            _AxisValues.Clear();
             foreach (string axis in new List<string>(axes.Keys))
             {
                 (float value, int frames) = axes[axis];
@@ -178,7 +178,7 @@ namespace UnityEngine
                     continue;
                 }
                 axes[axis] = (value, frames - 1);
-                _Current[axis] = value;
+                _AxisValues[axis] = value;
             }
         }
 
@@ -199,7 +199,7 @@ namespace UnityEngine
 
         public static float GetAxisRaw(string axisName)
         {
-            return _Current.TryGetValue(axisName, out float value) ? value : 0f;
+            return _AxisValues.TryGetValue(axisName, out float value) ? value : 0f;
         }
     }
 

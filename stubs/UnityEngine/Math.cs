@@ -119,7 +119,7 @@ namespace UnityEngine
 
         public static bool operator ==(Vector3 a, Vector3 b)
         {
-            return (a - b).sqrMagnitude < 9.99999944E-11f;
+            return (a - b).sqrMagnitude < 1E-05f * 1E-05f;
         }
 
         public static bool operator !=(Vector3 a, Vector3 b)
@@ -443,7 +443,7 @@ namespace UnityEngine
         public static bool operator ==(Color a, Color b)
         {
             float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
+            return dr * dr + dg * dg + db * db + da * da < 1E-05f * 1E-05f;
         }
 
         public static bool operator !=(Color a, Color b)

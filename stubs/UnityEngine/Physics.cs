@@ -312,7 +312,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
-            Vector3 normal = direction.normalized;
+            Vector3 unitDirection = direction.normalized;
             float nearest = float.PositiveInfinity;
             foreach (Collider collider in Colliders())
             {
@@ -320,7 +320,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                float distance = collider.Intersect(origin, normal);
+                float distance = collider.Intersect(origin, unitDirection);
                 if (distance >= 0f && distance <= maxDistance && distance < nearest)
                 {
                     nearest = distance;

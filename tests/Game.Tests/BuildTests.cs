@@ -37,30 +37,30 @@ public class BuildTests : GameTest
     public void EventerRunsEachEventComponentOnceThenHides()
     {
         StartLevel();
-        Transform objects = Find("Objects").transform;
-        GameObject eventer = SceneBuilder.Make("Story", objects.gameObject);
+        GameObject objects = Find("Objects");
+        GameObject eventer = SceneBuilder.Make("Story", objects);
         eventer.SetActive(false);
         eventer.AddComponent<AudioSource>();
         Eventer script = eventer.AddComponent<Eventer>();
         int invoked = 0;
         script._Action.AddListener(() => invoked++);
 
-        GameObject animated = SceneBuilder.Make("Animated", objects.gameObject);
+        GameObject animated = SceneBuilder.Make("Animated", objects);
         Event_Animation animation = eventer.AddComponent<Event_Animation>();
         animation._AnimationObject = animated;
         animation._AnimationClip = new AnimationClip { name = "Swing" };
         eventer.AddComponent<Event_Audio>()._AudioClip = AudioClip.Create("Scream", 22050, 1, 44100, false);
         eventer.AddComponent<Event_Door>()._Door = Find<objDoor>("Objects/Door");
-        GameObject hidden = SceneBuilder.Make("Hidden", objects.gameObject, default(Vector3), false);
+        GameObject hidden = SceneBuilder.Make("Hidden", objects, default(Vector3), false);
         eventer.AddComponent<Event_GameObject>()._GameObject = hidden;
         Event_MoveObject move = eventer.AddComponent<Event_MoveObject>();
-        move._Object = SceneBuilder.Make("Crate", objects.gameObject).AddComponent<FlyToPos>();
+        move._Object = SceneBuilder.Make("Crate", objects).AddComponent<FlyToPos>();
         move._TargetPosition = new Vector3(0f, 0f, 1f);
-        objAmmo ammo = SceneBuilder.Make("Clip", objects.gameObject, default(Vector3), false).AddComponent<objAmmo>();
+        objAmmo ammo = SceneBuilder.Make("Clip", objects, default(Vector3), false).AddComponent<objAmmo>();
         Event_SpawnAmmo spawn = eventer.AddComponent<Event_SpawnAmmo>();
         spawn._Ammo = ammo;
         spawn._AmmunitionAmount = 5;
-        Transform target = SceneBuilder.Make("Target", objects.gameObject, new Vector3(3f, 1f, -3f)).transform;
+        Transform target = SceneBuilder.Make("Target", objects, new Vector3(3f, 1f, -3f)).transform;
         eventer.AddComponent<Event_Teleport>()._Target = target;
         eventer.SetActive(true);
         Engine.Frame();

@@ -39,7 +39,7 @@ public class PauseTests : GameTest
     [Fact]
     public void TheSettingsPanelSavesAndAppliesQualityBehindTheLoadingPanel()
     {
-        Settings settings = Touch();
+        Touch();
         Click("TouchMenu.LoadPauseMenu");
         Click("TouchMenu.LoadSettingsMenu", "SettingsMenu");
         Assert.False(Active(Menus + "PauseMenu"));
@@ -100,7 +100,7 @@ public class PauseTests : GameTest
     [Fact]
     public void DeathAndDemoEndAskForAnInterstitialAndBuyingUnlocksTheContinue()
     {
-        Settings settings = Touch();
+        Touch();
         Click("TouchMenu.LoadDeathMenu");
         Assert.Contains("AllowAds", Log);
         Click("TouchMenu.LoadGameEndMenu");
